@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public class Test : MonoBehaviour {
+
+	// Use this for initialization
+	void Start () {
+	}
+
+	void OnDrawGizmos() {
+	}
+	
+	// Update is called once per frame
+	void Update () {
+	}
+}
