@@ -21,7 +21,7 @@ public class ScoreMeters : MonoBehaviour
 	{
 		mIsGameOver = true;
 		
-		if(Config.sTrackType == Config.TrackType.kDistance && Game.sInstance.player.isAlive && Game.sInstance.player.gas > 0)
+		if(Config.sTrackType == Config.TrackType.kMap && Game.sInstance.player.isAlive && Game.sInstance.player.gas > 0)
 		{
 			mDistanceText.text = "100%";
 			mDistanceText.Commit();

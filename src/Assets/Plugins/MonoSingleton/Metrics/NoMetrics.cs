@@ -41,7 +41,7 @@ public class NoMetrics : MonoBehaviour
 		return theString;
 	}
 	
-	public static void LogEvent(string eventName, bool isTimed)
+	public static void LogEvent(string eventName, bool isTimed = false)
 	{
 		Debug.Log("NoMetric:" + eventName);
 		FlurryAndroid.logEvent(eventName, isTimed);

@@ -499,7 +499,7 @@ public class Player : MonoBehaviour {
 			Game.sInstance.AddCoins(mCoins);
 			mCoins = 0;
 			
-			if(Config.sTrackType == TrackList.Type.kFinite) {
+			if(Config.sTrackType == Config.TrackType.kMap) {
 				SetState(State.kGameOver);
 			}
 			break;

@@ -1,0 +1,176 @@
+// Stand-in for Unity's GameObject, written for this project: components, activation, tags and look-ups.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public sealed class GameObject : Object
+	{
+		internal List<Component> mComponents = new List<Component>();
+		internal bool mActiveSelf = true;
+		internal bool mIsKept;
+		Transform mTransform;
+
+		public string tag = "Untagged";
+		public int layer;
+
+		public GameObject() : this("New Game Object") {}
+
+		public GameObject(string name, params Type[] components)
+		{
+			this.name = name;
+			Engine.Register(this);
+			mTransform = (Transform)AddComponent(typeof(Transform));
+			foreach (Type t in components) AddComponent(t);
+		}
+
+		public Transform transform { get { return mTransform; } }
+
+		public GameObject gameObject { get { return this; } }
+		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
+		public Renderer renderer { get { return GetComponent<Renderer>(); } }
+		public Collider collider { get { return GetComponent<Collider>(); } }
+
+		public bool activeSelf { get { return mActiveSelf; } }
+
+		public bool activeInHierarchy
+		{
+			get { return mActiveSelf && (mTransform.parent == null || mTransform.parent.gameObject.activeInHierarchy); }
+		}
+
+		public bool active
+		{
+			get { return activeInHierarchy; }
+			set { SetActive(value); }
+		}
+
+		public void SetActive(bool value)
+		{
+			if (mActiveSelf == value) return;
+			mActiveSelf = value;
+			Engine.Refresh(this);
+		}
+
+		public bool CompareTag(string inTag) { return tag == inTag; }
+
+		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
+
+		public Component AddComponent(Type type)
+		{
+			foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
+			{
+				if (GetComponent(r.m_Type0) == null) AddComponent(r.m_Type0);
+			}
+			Component c = (Component)Activator.CreateInstance(type, true);
+			c.mGameObject = this;
+			c.mIsTemplate = mIsTemplate;
+			mComponents.Add(c);
+			Engine.Added(c);
+			return c;
+		}
+
+		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
+
+		public Component GetComponent(Type type)
+		{
+			foreach (Component c in mComponents)
+			{
+				if (type.IsInstanceOfType(c) && !c.mIsDestroyed) return c;
+			}
+			return null;
+		}
+
+		public Component GetComponent(string type)
+		{
+			foreach (Component c in mComponents)
+			{
+				if (c.GetType().Name == type && !c.mIsDestroyed) return c;
+			}
+			return null;
+		}
+
+		public T[] GetComponents<T>()
+		{
+			List<T> found = new List<T>();
+			foreach (Component c in mComponents)
+			{
+				if (c is T && !c.mIsDestroyed) found.Add((T)(object)c);
+			}
+			return found.ToArray();
+		}
+
+		public T GetComponentInChildren<T>()
+		{
+			T[] found = GetComponentsInChildren<T>();
+			return found.Length > 0 ? found[0] : default(T);
+		}
+
+		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
+
+		public T[] GetComponentsInChildren<T>(bool includeInactive)
+		{
+			List<T> found = new List<T>();
+			Collect(mTransform, includeInactive, found);
+			return found.ToArray();
+		}
+
+		static void Collect<T>(Transform t, bool includeInactive, List<T> found)
+		{
+			if (!includeInactive && !t.gameObject.activeInHierarchy) return;
+			found.AddRange(t.gameObject.GetComponents<T>());
+			for (int i = 0; i < t.childCount; i++) Collect(t.GetChild(i), includeInactive, found);
+		}
+
+		public void SendMessage(string methodName) { SendMessage(methodName, null); }
+
+		public void SendMessage(string methodName, object value)
+		{
+			foreach (Component c in mComponents.ToArray()) Engine.Send(c, methodName, value);
+		}
+
+		public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null); }
+
+		public void BroadcastMessage(string methodName, object value)
+		{
+			if (!activeInHierarchy) return;
+			SendMessage(methodName, value);
+			for (int i = 0; i < mTransform.childCount; i++) mTransform.GetChild(i).gameObject.BroadcastMessage(methodName, value);
+		}
+
+		public static GameObject Find(string name)
+		{
+			foreach (GameObject go in Engine.sObjects.ToArray())
+			{
+				if (go.mIsDestroyed || !go.activeInHierarchy) continue;
+				if (name.Contains("/"))
+				{
+					if (go.transform.parent == null && name.StartsWith("/" + go.name + "/"))
+					{
+						Transform t = go.transform.Find(name.Substring(go.name.Length + 2));
+						if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
+					}
+				}
+				else if (go.name == name) return go;
+			}
+			return null;
+		}
+
+		public static GameObject FindWithTag(string inTag)
+		{
+			GameObject[] found = FindGameObjectsWithTag(inTag);
+			return found.Length > 0 ? found[0] : null;
+		}
+
+		public static GameObject FindGameObjectWithTag(string inTag) { return FindWithTag(inTag); }
+
+		public static GameObject[] FindGameObjectsWithTag(string inTag)
+		{
+			List<GameObject> found = new List<GameObject>();
+			foreach (GameObject go in Engine.sObjects)
+			{
+				if (!go.mIsDestroyed && go.activeInHierarchy && go.tag == inTag) found.Add(go);
+			}
+			return found.ToArray();
+		}
+	}
+}
