@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 
-// The component of the "Loader" level: shows it for a frame, then loads sLevelName
+// The component of the "Loader" level: lets it show for a frame, then loads sLevelName
 public class NoLoader : MonoBehaviour
 {
 	public static string sLevelName;
@@ -13,7 +13,7 @@ public class NoLoader : MonoBehaviour
 
 	IEnumerator Load()
 	{
-		yield return null;
+		yield return new WaitForEndOfFrame();
 		Application.LoadLevel(sLevelName);
 	}
 }

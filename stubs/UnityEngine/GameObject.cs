@@ -20,7 +20,7 @@ namespace UnityEngine
 		{
 			this.name = name;
 			Engine.Register(this);
-			mTransform = (Transform)AddComponent(typeof(Transform));
+			AddComponent(typeof(Transform));
 			foreach (Type t in components) AddComponent(t);
 		}
 
@@ -64,6 +64,7 @@ namespace UnityEngine
 			Component c = (Component)Activator.CreateInstance(type, true);
 			c.mGameObject = this;
 			c.mIsTemplate = mIsTemplate;
+			if (c is Transform) mTransform = (Transform)c;
 			mComponents.Add(c);
 			Engine.Added(c);
 			return c;
