@@ -7,7 +7,7 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-	public enum NetworkConnectionError { NoError = 0, ConnectionFailed = 15, InternalDirectConnectFailed = -5, TooManyConnectedPlayers = 18, AlreadyConnectedToServer = 16 }
+	public enum NetworkConnectionError { NoError = 0, CreateSocketOrThreadFailure = -2, ConnectionFailed = 15, InternalDirectConnectFailed = -5, TooManyConnectedPlayers = 18, AlreadyConnectedToServer = 16 }
 
 	public struct NetworkPlayer
 	{
@@ -38,8 +38,14 @@ namespace UnityEngine
 
 		public static NetworkConnectionError InitializeServer(int connections, int listenPort, bool useNat)
 		{
-			sListener = new TcpListener(IPAddress.Loopback, listenPort);
-			sListener.Start(connections);
+			TcpListener listener = new TcpListener(IPAddress.Loopback, listenPort);
+			try { listener.Start(connections); }
+			catch (SocketException e)
+			{
+				Debug.LogError("Network: " + e.Message);
+				return NetworkConnectionError.CreateSocketOrThreadFailure;
+			}
+			sListener = listener;
 			Engine.sNetworkPoll = Poll;
 			Engine.SendToAll("OnServerInitialized", null);
 			return NetworkConnectionError.NoError;
@@ -49,7 +55,7 @@ namespace UnityEngine
 		{
 			if (sClient != null) return NetworkConnectionError.AlreadyConnectedToServer;
 			TcpClient client = new TcpClient();
-			try { client.Connect(IPAddress.Parse(ip), remotePort); }
+			try { client.Connect(ip, remotePort); }
 			catch (SocketException)
 			{
 				client.Dispose();

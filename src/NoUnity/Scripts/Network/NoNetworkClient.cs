@@ -2,6 +2,7 @@ using UnityEngine;
 
 public class NoNetworkClient : MonoBehaviour
 {
+	public string mAddress = "192.168.10.4";
 	HostData[] mHostDatas;
 	
 	void Awake()
@@ -18,7 +19,7 @@ public class NoNetworkClient : MonoBehaviour
 
 	void OnStartClient( string inGameType )
 	{
-		NetworkConnectionError err = Network.Connect( "192.168.10.4", 25000 );
+		NetworkConnectionError err = Network.Connect( mAddress, 25000 );
 		Debug.Log( err );
 
 	}

@@ -18,6 +18,7 @@ public class NoLoadData : MonoBehaviour
 
 	static bool sIsFirstStart = true;
 	
+	public string mURL = kURL;
 	public string mXML = ".xml";
 	public string mName = "";
 	
@@ -49,7 +50,7 @@ public class NoLoadData : MonoBehaviour
 		if ( sIsFirstStart && mIsDataLoadedOnFisrtStart )
 		{
 			sIsFirstStart = false;
-			StartCoroutine( GetData( kURL + mXML ) );
+			StartCoroutine( GetData( mURL + mXML ) );
 		}
 	}
 	
