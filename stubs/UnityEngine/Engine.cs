@@ -28,7 +28,6 @@ namespace UnityEngine
 		static float sFixedTime;
 
 		public static string sLoadedLevelName = "";
-		public static Action sPhysicsStep;
 		public static Action sFrameStart;
 		internal static Action sNetworkPoll;
 		public static Func<string, bool> sGuiButtonTapped = label => false;
@@ -74,7 +73,7 @@ namespace UnityEngine
 			sPendingLevel = null;
 			sLoadedLevelName = "";
 			sFixedTime = 0f;
-			sPhysicsStep = null;
+			Physics.sContacts.Clear();
 			sFrameStart = null;
 			sGuiButtonTapped = label => false;
 			Time.Reset();
@@ -235,7 +234,7 @@ namespace UnityEngine
 				Time.sFixedTimeNow += Time.fixedDeltaTime;
 				Time.sInFixed = true;
 				CallAll("FixedUpdate");
-				if (sPhysicsStep != null) sPhysicsStep();
+				Physics.Simulate();
 				ResumeCoroutines(typeof(WaitForFixedUpdate));
 				Time.sInFixed = false;
 			}

@@ -138,8 +138,12 @@ namespace UnityEngine
 		public float maximumForce;
 	}
 
+	[RequireComponent(typeof(Rigidbody))]
 	public class Joint : Component
 	{
+		internal bool mIsHeld;
+		internal Vector3 mHeldOffset;
+		internal Quaternion mHeldTurn;
 		public Rigidbody connectedBody;
 		public Vector3 anchor;
 		public Vector3 axis = Vector3.right;
