@@ -66,22 +66,28 @@ public static partial class Host
 	public static bool Tap(string name)
 	{
 		NoButton button = FindButton(name);
+		Vector3? screen = button != null ? ScreenPoint(button) : null;
 		sGuiTap = name;
 		sIsGuiHit = false;
-		if (button == null)
+		if (screen == null)
 		{
 			Frame();
 			sGuiTap = null;
 			return sIsGuiHit;
 		}
-		Vector3 world = button.transform.position + (Vector3)button.mOffset;
-		Vector3 screen = NoScreenSpaceCamera.sInstance.camera.WorldToScreenPoint(world);
-		Input.SetTouches(new Touch { fingerId = 0, position = screen, phase = TouchPhase.Began, tapCount = 1 });
+		Input.SetTouches(new Touch { fingerId = 0, position = screen.Value, phase = TouchPhase.Began, tapCount = 1 });
 		Frame();
 		sGuiTap = null;
 		Input.SetTouches();
 		Frame();
 		return true;
+	}
+
+	// Where a finger touches the button, or null when that lies off screen (a menu parked aside).
+	static Vector3? ScreenPoint(NoButton button)
+	{
+		Vector3 screen = NoScreenSpaceCamera.sInstance.camera.WorldToScreenPoint(button.transform.position + (Vector3)button.mOffset);
+		return screen.x < 0f || screen.x > Screen.width || screen.y < 0f || screen.y > Screen.height ? null : screen;
 	}
 
 	public static NoButton FindButton(string name)
@@ -108,6 +114,7 @@ public static partial class Host
 		output.WriteLine("level: " + Application.loadedLevelName);
 		foreach (NoButton b in (NoButton[])UnityEngine.Object.FindObjectsOfType(typeof(NoButton)))
 		{
+			if (ScreenPoint(b) == null) continue;
 			output.WriteLine("button " + b.name + " " + b.mMode + (b.mIsToggle ? " toggle " + (b.isToggleOn ? "on" : "off") : ""));
 		}
 		foreach (tk2dTextMesh t in (tk2dTextMesh[])UnityEngine.Object.FindObjectsOfType(typeof(tk2dTextMesh)))

@@ -96,6 +96,7 @@ namespace UnityEngine
 		internal string mMethodName;
 		internal System.Collections.Generic.Stack<IEnumerator> mStack = new System.Collections.Generic.Stack<IEnumerator>();
 		internal object mWait;
+		internal int mWaitFrame;
 		internal bool mIsDone;
 	}
 

@@ -469,6 +469,7 @@ namespace UnityEngine
 				}
 				if (wait is WaitForSeconds) wait = Time.time + ((WaitForSeconds)wait).mSeconds;
 				c.mWait = wait;
+				c.mWaitFrame = Time.frameCount;
 				return;
 			}
 			Finish(c);
@@ -484,6 +485,7 @@ namespace UnityEngine
 		{
 			object wait = c.mWait;
 			if (phase != null) return wait != null && wait.GetType() == phase;
+			if (c.mWaitFrame == Time.frameCount) return false;
 			if (wait == null) return true;
 			if (wait is float) return Time.time >= (float)wait;
 			if (wait is Coroutine) return ((Coroutine)wait).mIsDone;

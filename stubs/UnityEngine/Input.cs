@@ -24,6 +24,7 @@ namespace UnityEngine
 		static bool[] sButtons = new bool[3];
 		static bool[] sButtonsDown = new bool[3];
 		static bool[] sButtonsUp = new bool[3];
+		static bool sIsTouchMouse;
 
 		public static Vector3 mousePosition;
 		public static Vector3 acceleration = new Vector3(0f, 0f, -1f);
@@ -57,6 +58,11 @@ namespace UnityEngine
 		{
 			sTouches.Clear();
 			sTouches.AddRange(touches);
+			// The first touch also drives mouse button 0 and mousePosition, as Unity's simulateMouseWithTouches (on by default).
+			if (touches.Length == 0 && !sIsTouchMouse) return;
+			sIsTouchMouse = touches.Length > 0;
+			if (sIsTouchMouse) mousePosition = touches[0].position;
+			SetMouseButton(0, sIsTouchMouse);
 		}
 
 		internal static void EndFrame()
@@ -71,6 +77,7 @@ namespace UnityEngine
 			EndFrame();
 			sKeys.Clear();
 			sTouches.Clear();
+			sIsTouchMouse = false;
 			sButtons = new bool[3];
 			mousePosition = Vector3.zero;
 			acceleration = new Vector3(0f, 0f, -1f);

@@ -86,8 +86,8 @@ public class NoUtil {
 
 		string value = inFloat.ToString ();
 		
-		if(value.Contains(".") && value.IndexOf('.') + inDecimalPlaces < value.Length )
-			value = value.Remove( value.IndexOf('.') + inDecimalPlaces );
+		if(value.Contains(".") && value.IndexOf('.') + inDecimalPlaces + 1 < value.Length )
+			value = value.Remove( value.IndexOf('.') + inDecimalPlaces + 1 );
 		
 		return value;
 

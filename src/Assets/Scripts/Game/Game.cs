@@ -247,7 +247,7 @@ public class Game : MonoBehaviour
 								mTimeBrake = mBrakeCount * Config.kBrakeTimeMultiplier;
 								mTimeScore = mScore * Config.kScoreTimeMultiplier + .001f;
 								mTimeFinal = mTime + mTimeBrake - mTimeScore;
-								if(mTimeFinal < mTrackTimeStat.value)
+								if(mTimeFinal < mTrackTimeStat.value || mTrackTimeStat.value == 0)
 								{
 										lIsHighMapTime = true;
 										mTrackTimeStat.SetStat(mTimeFinal, true);

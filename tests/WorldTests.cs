@@ -1,0 +1,189 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// The track's sections, pickups and set pieces (G10, G11, G15, G18): a rally run on the first track, its map
+// replaced by chosen "Sections",
+// laid straight along +z from the origin (lanes at x -2..2), steered with the HUD's turn buttons.
+public class WorldTests
+{
+	static Game Race(params string[] sections)
+	{
+		Host.Start(Path.Combine(Path.GetTempPath(), "redline-world-" + Guid.NewGuid() + ".json"));
+		Config.sTrackType = Config.TrackType.kMap;
+		Config.sMapName = Levels.kMapNames[0];
+		Engine.RegisterResource("Maps/" + Config.sMapName, () => Levels.Add<TrackMap>(new GameObject(Config.sMapName), m => m.mSectionNames = sections).gameObject);
+		Engine.LoadLevelNow("Game");
+		Game game = Game.sInstance;
+		bool go = false;
+		game.HandleRaceStart += () => go = true;
+		Until(() => go, 10f);
+		return game;
+	}
+
+	static void Until(Func<bool> done, float seconds)
+	{
+		for (float t = 0f; t < seconds && !done(); t += Host.kFrameTime) Host.Frame();
+		Assert.True(done());
+	}
+
+	static void Reach(Game game, float z) { Until(() => game.player.pos.z >= z, 20f); }
+
+	static void Steer(Game game, float x)
+	{
+		for (int i = 0; i < 4 && Mathf.Abs(game.player.pos.x - x) > 0.5f; i++)
+		{
+			Host.Tap(x > game.player.pos.x ? "TurnRight" : "TurnLeft");
+			Host.Wait(0.1f);
+		}
+		Assert.Equal(x, game.player.pos.x, 1);
+	}
+
+	static Section Next(Game game, int count)
+	{
+		Section s = game.track.GetStartSection();
+		for (int i = 0; i < count; i++) s = game.track.GetNextSection(s);
+		return s;
+	}
+
+	[Fact]
+	public void G10_PickupsRaiseGasAndGearCoinsAreBankedAndTurnsScoreDriftPoints()
+	{
+		Game game = Race("Start", "Straight", "CornerLeft", "Checkpoint", "Finish");
+		Player player = game.player;
+		Section straight = Next(game, 1);
+		straight.SetGas(true);
+		straight.SetBoost(true);
+		straight.SetCoin(true);
+		Next(game, 2).SetDrift(true);
+		float gas = 0f;
+		int carried = 0;
+		player.HandleTriggerHit += t => { if (t == TriggerInfo.Type.kGas) gas = player.gas; else if (t == TriggerInfo.Type.kBank) carried = player.coins; };
+		Reach(game, 31f);
+		Assert.Equal(2, player.gear);
+		Assert.Equal(Player.sSpeeds[Config.sCarSpeedRating, 2], player.GetComponent<NoLinePointMover>().mVel);
+		Assert.True(player.gas > gas && gas > 0f);
+		Assert.Equal(1, player.coins);
+		Assert.Equal(0, game.score);
+		bool over = false;
+		game.HandleGameOver += () => over = true;
+		Until(() => over, 10f);
+		Assert.True(game.score >= 300);
+		Assert.True(carried >= 1);
+		Assert.Equal(carried, game.coins);
+		Assert.Equal(0, player.coins);
+	}
+
+	[Fact]
+	public void SpinBlocksTurningForADistanceAndACrashSpillsTheCarriedCoins()
+	{
+		Game game = Race("Start", "Straight", "Oil", "StraightRocks", "Finish");
+		Player player = game.player;
+		Next(game, 1).SetCoin(true);
+		Reach(game, 43f);
+		Host.Tap("TurnLeft");
+		Assert.Equal(0f, player.pos.x, 2);
+		Reach(game, 53f);
+		Steer(game, -1f);
+		Steer(game, 0f);
+		Until(() => !player.isAlive, 5f);
+		Assert.True(player.coins > 0);
+		Assert.Equal(player.coins, UnityEngine.Object.FindObjectsOfType(typeof(Rigidbody)).Count(r => r.name == "DeathCoin(Clone)"));
+	}
+
+	[Fact]
+	public void G11_PondJumpStopsGasBurnTurnsLockOutAndALaunchFliesIntoTheDeathFloor()
+	{
+		Game game = Race("Start", "Pond", "Traffic", "Whoops", "Finish");
+		Player player = game.player;
+		Reach(game, 21f);
+		float gas = player.gas;
+		Reach(game, 27f);
+		Assert.Equal(gas, player.gas);
+		Reach(game, 30f);
+		Assert.True(player.gas < gas);
+		Reach(game, 38f);
+		Host.Tap("TurnLeft");
+		Assert.Equal(0f, player.pos.x, 2);
+		Reach(game, 46f);
+		Steer(game, -1f);
+		bool free = false, over = false;
+		player.HandleFree += () => free = true;
+		game.HandleGameOver += () => over = true;
+		Until(() => free, 5f);
+		Vector3 pos = player.pos;
+		Until(() => over, 5f);
+		Assert.False(player.isAlive);
+		Assert.Equal(pos, player.pos);
+		Assert.True(player.carPos.y < -0.4f && player.carPos.z > pos.z);
+	}
+
+	[Fact]
+	public void G15_EachSetPieceActsWhenTheCarReachesIt()
+	{
+		Game game = Race("Start", "Oil", "Traffic", "Godzilla", "Boat", "Ship", "CowStampede", "Finish");
+		Player player = game.player;
+		Traffic traffic = (Traffic)UnityEngine.Object.FindObjectOfType(typeof(Traffic));
+		foreach (Animation car in traffic.mLeftCarAnimations.Concat(traffic.mRightCarAnimations)) Assert.InRange(car["CarAround"].speed, 0.5f, 1f);
+		Assert.Equal(1, traffic.mLeftRenderers.Count(r => r.enabled));
+		Assert.Equal(1, traffic.mRightRenderers.Count(r => r.enabled));
+
+		OilBarrel oil = (OilBarrel)UnityEngine.Object.FindObjectOfType(typeof(OilBarrel));
+		Reach(game, 23f);
+		Assert.False(oil.transform.Find("Barrel").rigidbody.isKinematic);
+		Assert.False(oil.mShadow.enabled);
+
+		Godzilla godzilla = (Godzilla)UnityEngine.Object.FindObjectOfType(typeof(Godzilla));
+		Reach(game, 46f);
+		Assert.False(godzilla.mColliders[0].enabled);
+		Steer(game, new[] { 0f, -1f, 1f, -2f, 2f }.First(x => godzilla.mRubble.All(r => Mathf.Abs(r.position.x - x) > 0.5f)));
+		Reach(game, 51f);
+		Assert.True(godzilla.mColliders[0].enabled);
+
+		Boat boat = (Boat)UnityEngine.Object.FindObjectOfType(typeof(Boat));
+		Reach(game, 64f);
+		Steer(game, boat.mBoatTransform.position.x);
+		Reach(game, 78f);
+		Assert.Equal(0f, Vector3.Distance(boat.mBoatTransform.position, player.carPos), 3);
+		Steer(game, boat.mDockEnd.position.x);
+		Reach(game, 94f);
+		Assert.False(boat.mEndDeath[0].collider.enabled);
+		Host.Frame();
+		Assert.NotEqual(player.carPos, boat.mBoatTransform.position);
+
+		Reach(game, 95f);
+		Transform ship = ((Ship)UnityEngine.Object.FindObjectOfType(typeof(Ship))).transform;
+		float open = ship.Find("WorldObjects/Ship/Ship(Clone)/Ship").position.x;
+		foreach (Transform block in ship.Find("WorldObjects")) if (block.name == "RoadClosed") Assert.Equal(Mathf.Abs(block.position.x - open) > 0.5f, block.gameObject.activeSelf);
+		Steer(game, open);
+		Reach(game, 121f);
+		Assert.True(player.isAlive);
+
+		Transform herd = ((CowStampede)UnityEngine.Object.FindObjectOfType(typeof(CowStampede))).transform;
+		float[] cows = herd.Cast<Transform>().Where(c => c.name == "Cow").Select(c => c.position.x).ToArray();
+		Reach(game, 123f);
+		Host.Wait(0.5f);
+		Assert.All(herd.Cast<Transform>().Where(c => c.name == "Cow").Zip(cows), c => Assert.True(c.First.position.x > c.Second));
+	}
+
+	[Fact]
+	public void G18_CowModePlacesTheCowPickups()
+	{
+		Levels.sGameMode = Game.Mode.kCow;
+		try
+		{
+			Game game = Race("Start", "Straight", "Finish");
+			Section straight = Next(game, 1);
+			straight.SetGas(true);
+			Assert.NotNull(straight.transform.Find("Gas(Clone)/Cow"));
+			Reach(game, 22f);
+			Assert.Equal(1, game.player.gear);
+		}
+		finally
+		{
+			Levels.sGameMode = Game.Mode.kNormal;
+		}
+	}
+}
