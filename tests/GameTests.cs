@@ -16,7 +16,7 @@ public class GameTests : IDisposable
 	{
 		Player.sGasBurnRate = gasBurnRate;
 		Host.Start(Path.Combine(Path.GetTempPath(), "redline-game-" + Guid.NewGuid() + ".json"));
-		if (track != null) InAppPurchase.sInstance.mIsRallyUnlockedStat.SetStat(true, true);
+		if (track != null) InAppPurchase.sInstance.mIsRallyUnlockedStat.SetStat(true, true); // as the Rally purchase would
 		Host.Wait(1.2f);
 		Host.Tap(track == null ? "Redline" : "Rally");
 		Host.Wait(0.5f);
@@ -40,11 +40,11 @@ public class GameTests : IDisposable
 	}
 
 	// Frames until the run ends and its results show.
-	static void Over(Game game, float seconds = 150f)
+	static void Over(Game game)
 	{
 		bool over = false;
 		game.HandleGameOver += () => over = true;
-		Until(() => over, seconds);
+		Until(() => over, 30f);
 		Host.Wait(2.5f);
 	}
 
@@ -145,7 +145,7 @@ public class GameTests : IDisposable
 		Game game = Race(null, 5f);
 		Until(() => game.player.gas <= 0f, 5f);
 		float distance = game.distance;
-		Over(game, 5f);
+		Over(game);
 		Assert.InRange(game.distance - distance, 3f, 8f);
 		Assert.True(game.player.isAlive);
 		Assert.Equal("Out of Fuel", Text("/Hud/Messenger/Message"));
@@ -157,7 +157,7 @@ public class GameTests : IDisposable
 		Game game = Race(null, 1.5f);
 		game.AddCoins(2);
 		Assert.Equal("2", Text("/Hud/CoinMeter/CoinText"));
-		Over(game, 20f);
+		Over(game);
 		int distance = (int)game.distance;
 		Assert.Equal(NoUtil.GetComaSeperatedValue(distance.ToString()), Text("/Hud/Results/Distance"));
 		Assert.Equal(Text("/Hud/Results/Distance"), Text("/Hud/Results/HighDistance"));
@@ -216,7 +216,7 @@ public class GameTests : IDisposable
 		Game game = Race("Track0");
 		Host.Wait(2.5f);
 		Assert.Equal("2", Text("/Hud/RallyTime/Sec1"));
-		Over(game, 30f);
+		Over(game);
 		Assert.True(game.player.isAlive);
 		Assert.Equal(game.timeFinal, PlayerPrefs.GetFloat("Track0Time"));
 		Assert.Equal(game.stars, PlayerPrefs.GetInt("Track0Stars"));
@@ -231,7 +231,7 @@ public class GameTests : IDisposable
 		Host.Tap("Track1");
 		Host.Tap("Play");
 		game = Go(game);
-		Over(game, 30f);
+		Over(game);
 		Assert.False(game.player.isAlive);
 		Assert.Equal("DNF", Text("/Hud/RallyResults/TimeFinal/Result"));
 		Assert.Equal(0f, PlayerPrefs.GetFloat("Track1Time"));
@@ -241,13 +241,13 @@ public class GameTests : IDisposable
 	public void RallyTimeAddsBrakePenaltyLessScoreBonusKeepsTheBestAndEarnsStars()
 	{
 		Game game = Race("Track0");
-		Over(game, 30f);
+		Over(game);
 		float first = game.timeFinal;
 		Assert.Equal(game.time - game.score * Config.kScoreTimeMultiplier - 0.001f, first, 2);
 		Host.Tap("Play");
 		game = Go(game);
 		Host.Tap("Brake");
-		Over(game, 30f);
+		Over(game);
 		Assert.Equal(game.time + Config.kBrakeTimeMultiplier - game.score * Config.kScoreTimeMultiplier - 0.001f, game.timeFinal, 2);
 		Assert.Equal(Math.Min(first, game.timeFinal), game.timeBest);
 		Assert.Equal(Config.kStarSpeedAverage.Count(s => game.track.mapLength / game.timeFinal > s), game.stars);

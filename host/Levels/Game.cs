@@ -188,7 +188,7 @@ public static partial class Levels
 			GameMission<SectionMission>(t, "Section", "Pass 2 rock straights", c => { c.mName = "StraightRocks"; c.mCount = 2; }),
 			GameMission<SpinMission>(t, "Spin", "Survive a spin", c => c.mSpinCount = 1)
 		};
-		t.gameObject.AddComponent<NoStatInt>().mKey = "Mission";
+		Add<NoStatInt>(t.gameObject, c => c.mKey = "Mission");
 		Add<MissionManager>(t.gameObject, c => c.mMissions = missions);
 	}
 

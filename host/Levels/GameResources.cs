@@ -6,37 +6,20 @@ public static partial class Levels
 	static void RegisterGameResources()
 	{
 		Engine.RegisterResource("Camera/GameCamera", GameCameraRig);
-		foreach (string car in kCarNames)
+		foreach (string name in kCarNames) Engine.RegisterResource("Cars/" + name, () => GameCar(name));
+		foreach (string name in new[] { "BoostTrail", "DriftTrail" })
 		{
-			string name = car;
-			Engine.RegisterResource("Cars/" + name, () => GameCar(name));
+			Engine.RegisterResource("Fx/" + name, () => new GameObject(name, typeof(TrailRenderer)));
 		}
-		foreach (string trail in new[] { "BoostTrail", "DriftTrail" })
+		foreach (string name in new[] { "Drift", "Dirt", "Points", "Pickup", "Fire", "Explosion" })
 		{
-			string name = trail;
-			Engine.RegisterResource("Fx/" + name, () => Add<TrailRenderer>(new GameObject(name), null).gameObject);
+			Engine.RegisterResource("Particles/" + name, () => new GameObject(name, typeof(Renderer), typeof(ParticleSystem)));
 		}
-		foreach (string particles in new[] { "Drift", "Dirt", "Points", "Pickup", "Fire", "Explosion" })
+		foreach (string name in new[] { "100", "200", "300", "400", "500", "600", "700", "800", "900", "GasPickup", "BoostPickup", "DriftPickup", "CoinPickup" })
 		{
-			string name = particles;
-			Engine.RegisterResource("Particles/" + name, () =>
-			{
-				GameObject go = new GameObject(name, typeof(Renderer));
-				go.AddComponent<ParticleSystem>();
-				return go;
-			});
-		}
-		foreach (string material in new[] { "100", "200", "300", "400", "500", "600", "700", "800", "900", "GasPickup", "BoostPickup", "DriftPickup", "CoinPickup" })
-		{
-			string name = material;
 			Engine.RegisterResource("Materials/" + name, () => new Material { name = name });
 		}
-		Engine.RegisterResource("Game/DeathCoin", () =>
-		{
-			GameObject go = new GameObject("DeathCoin", typeof(Renderer), typeof(SphereCollider));
-			go.AddComponent<Rigidbody>();
-			return go;
-		});
+		Engine.RegisterResource("Game/DeathCoin", () => new GameObject("DeathCoin", typeof(Renderer), typeof(SphereCollider), typeof(Rigidbody)));
 	}
 
 	// GameCamera: root -> follower -> horizontal -> vertical -> the orthographic camera.
