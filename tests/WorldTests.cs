@@ -4,9 +4,8 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// The track's sections, pickups and set pieces (G10, G11, G15, G18): a rally run on the first track, its map
-// replaced by chosen "Sections",
-// laid straight along +z from the origin (lanes at x -2..2), steered with the HUD's turn buttons.
+// The track's sections, pickups and set pieces (G10, G11, G15, G18): a rally on the first track, its map replaced
+// by chosen "Sections" (straights lie along +z from the origin, lanes at x -2..2), steered with the HUD's turn buttons.
 public class WorldTests
 {
 	static Game Race(params string[] sections)
@@ -14,6 +13,7 @@ public class WorldTests
 		Host.Start(Path.Combine(Path.GetTempPath(), "redline-world-" + Guid.NewGuid() + ".json"));
 		Config.sTrackType = Config.TrackType.kMap;
 		Config.sMapName = Levels.kMapNames[0];
+		Config.sCarSpeedRating = 0;
 		Engine.RegisterResource("Maps/" + Config.sMapName, () => Levels.Add<TrackMap>(new GameObject(Config.sMapName), m => m.mSectionNames = sections).gameObject);
 		Engine.LoadLevelNow("Game");
 		Game game = Game.sInstance;
@@ -143,7 +143,7 @@ public class WorldTests
 		Assert.True(godzilla.mColliders[0].enabled);
 
 		Boat boat = (Boat)UnityEngine.Object.FindObjectOfType(typeof(Boat));
-		Reach(game, 64f);
+		Reach(game, 65f);
 		Steer(game, boat.mBoatTransform.position.x);
 		Reach(game, 78f);
 		Assert.Equal(0f, Vector3.Distance(boat.mBoatTransform.position, player.carPos), 3);
