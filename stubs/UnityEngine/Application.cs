@@ -20,7 +20,6 @@ namespace UnityEngine
 		public static List<string> sOpenedUrls = new List<string>();
 
 		public static string loadedLevelName { get { return Engine.sLoadedLevelName; } }
-		public static int loadedLevel { get { return Engine.sLevelNames.IndexOf(Engine.sLoadedLevelName); } }
 
 		public static void LoadLevel(string name) { Engine.LoadLevel(name); }
 
@@ -52,7 +51,6 @@ namespace UnityEngine
 	public static class SleepTimeout
 	{
 		public const int NeverSleep = -1;
-		public const int SystemSetting = -2;
 	}
 
 	public static class Debug

@@ -29,6 +29,5 @@ namespace UnityEngine
 		public void Play(ulong delay) { Play(); }
 		public void Stop() { mIsPlaying = false; mIsPaused = false; }
 		public void Pause() { mIsPaused = true; }
-		public void PlayOneShot(AudioClip oneShot) {}
 	}
 }

@@ -22,20 +22,13 @@ namespace UnityEngine
 		public Collider collider { get { return GetComponent<Collider>(); } }
 		public Animation animation { get { return GetComponent<Animation>(); } }
 		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
-		public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
 
-		public bool CompareTag(string inTag) { return mGameObject.tag == inTag; }
 		public T GetComponent<T>() { return mGameObject.GetComponent<T>(); }
 		public Component GetComponent(Type type) { return mGameObject.GetComponent(type); }
-		public Component GetComponent(string type) { return mGameObject.GetComponent(type); }
 		public T[] GetComponents<T>() { return mGameObject.GetComponents<T>(); }
 		public T GetComponentInChildren<T>() { return mGameObject.GetComponentInChildren<T>(); }
-		public T[] GetComponentsInChildren<T>() { return mGameObject.GetComponentsInChildren<T>(); }
-		public T[] GetComponentsInChildren<T>(bool includeInactive) { return mGameObject.GetComponentsInChildren<T>(includeInactive); }
 		public void SendMessage(string methodName) { mGameObject.SendMessage(methodName, null); }
 		public void SendMessage(string methodName, object value) { mGameObject.SendMessage(methodName, value); }
-		public void BroadcastMessage(string methodName) { mGameObject.BroadcastMessage(methodName, null); }
-		public void BroadcastMessage(string methodName, object value) { mGameObject.BroadcastMessage(methodName, value); }
 
 		internal virtual bool IsEnabledSelf { get { return true; } }
 	}
@@ -79,13 +72,10 @@ namespace UnityEngine
 
 		public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.Invoke(this, methodName, time, repeatRate); }
 
-		public void CancelInvoke() { Engine.CancelInvoke(this, null); }
 
 		public void CancelInvoke(string methodName) { Engine.CancelInvoke(this, methodName); }
 
-		public bool IsInvoking(string methodName) { return Engine.IsInvoking(this, methodName); }
 
-		public static void print(object message) { Debug.Log(message); }
 	}
 
 	public class YieldInstruction {}

@@ -231,12 +231,9 @@ namespace UnityEngine
 			{
 				sFixedTime -= Time.fixedDeltaTime;
 				Time.deltaTime = Time.fixedDeltaTime;
-				Time.sFixedTimeNow += Time.fixedDeltaTime;
-				Time.sInFixed = true;
 				CallAll("FixedUpdate");
 				Physics.Simulate();
 				ResumeCoroutines(typeof(WaitForFixedUpdate));
-				Time.sInFixed = false;
 			}
 			Time.deltaTime = frameDelta;
 			CallAll("Update");
@@ -522,11 +519,6 @@ namespace UnityEngine
 		{
 			if (owner is null) return;
 			sInvokes.RemoveAll(i => ReferenceEquals(i.mOwner, owner) && (methodName == null || i.mMethodName == methodName));
-		}
-
-		internal static bool IsInvoking(MonoBehaviour owner, string methodName)
-		{
-			return sInvokes.Exists(i => ReferenceEquals(i.mOwner, owner) && i.mMethodName == methodName);
 		}
 
 		static void RunInvokes()

@@ -38,12 +38,6 @@ namespace UnityEngine
 			get { return mActiveSelf && (mTransform.parent == null || mTransform.parent.gameObject.activeInHierarchy); }
 		}
 
-		public bool active
-		{
-			get { return activeInHierarchy; }
-			set { SetActive(value); }
-		}
-
 		public void SetActive(bool value)
 		{
 			if (mActiveSelf == value) return;
@@ -51,7 +45,6 @@ namespace UnityEngine
 			Engine.Refresh(this);
 		}
 
-		public bool CompareTag(string inTag) { return tag == inTag; }
 
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 
@@ -77,15 +70,6 @@ namespace UnityEngine
 			foreach (Component c in mComponents)
 			{
 				if (type.IsInstanceOfType(c) && !c.mIsDestroyed) return c;
-			}
-			return null;
-		}
-
-		public Component GetComponent(string type)
-		{
-			foreach (Component c in mComponents)
-			{
-				if (c.GetType().Name == type && !c.mIsDestroyed) return c;
 			}
 			return null;
 		}
@@ -129,15 +113,6 @@ namespace UnityEngine
 			foreach (Component c in mComponents.ToArray()) Engine.Send(c, methodName, value);
 		}
 
-		public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null); }
-
-		public void BroadcastMessage(string methodName, object value)
-		{
-			if (!activeInHierarchy) return;
-			SendMessage(methodName, value);
-			for (int i = 0; i < mTransform.childCount; i++) mTransform.GetChild(i).gameObject.BroadcastMessage(methodName, value);
-		}
-
 		public static GameObject Find(string name)
 		{
 			foreach (GameObject go in Engine.sObjects.ToArray())
@@ -156,22 +131,5 @@ namespace UnityEngine
 			return null;
 		}
 
-		public static GameObject FindWithTag(string inTag)
-		{
-			GameObject[] found = FindGameObjectsWithTag(inTag);
-			return found.Length > 0 ? found[0] : null;
-		}
-
-		public static GameObject FindGameObjectWithTag(string inTag) { return FindWithTag(inTag); }
-
-		public static GameObject[] FindGameObjectsWithTag(string inTag)
-		{
-			List<GameObject> found = new List<GameObject>();
-			foreach (GameObject go in Engine.sObjects)
-			{
-				if (!go.mIsDestroyed && go.activeInHierarchy && go.tag == inTag) found.Add(go);
-			}
-			return found.ToArray();
-		}
 	}
 }

@@ -12,7 +12,6 @@ namespace UnityEngine
 		public float m02, m12, m22, m32;
 		public float m03, m13, m23, m33;
 
-		public static Matrix4x4 zero { get { return new Matrix4x4(); } }
 
 		public static Matrix4x4 identity
 		{
@@ -99,7 +98,7 @@ namespace UnityEngine
 				double i11 = -a0 * a5 * a11 + a0 * a7 * a9 + a4 * a1 * a11 - a4 * a3 * a9 - a8 * a1 * a7 + a8 * a3 * a5;
 				double i15 = a0 * a5 * a10 - a0 * a6 * a9 - a4 * a1 * a10 + a4 * a2 * a9 + a8 * a1 * a6 - a8 * a2 * a5;
 				double det = a0 * i0 + a1 * i4 + a2 * i8 + a3 * i12;
-				if (det == 0.0) return zero;
+				if (det == 0.0) return new Matrix4x4();
 				double d = 1.0 / det;
 				Matrix4x4 m;
 				m.m00 = (float)(i0 * d); m.m10 = (float)(i1 * d); m.m20 = (float)(i2 * d); m.m30 = (float)(i3 * d);
@@ -123,14 +122,6 @@ namespace UnityEngine
 				m00 * p.x + m01 * p.y + m02 * p.z + m03,
 				m10 * p.x + m11 * p.y + m12 * p.z + m13,
 				m20 * p.x + m21 * p.y + m22 * p.z + m23);
-		}
-
-		public Vector3 MultiplyVector(Vector3 v)
-		{
-			return new Vector3(
-				m00 * v.x + m01 * v.y + m02 * v.z,
-				m10 * v.x + m11 * v.y + m12 * v.z,
-				m20 * v.x + m21 * v.y + m22 * v.z);
 		}
 
 		public static Matrix4x4 operator *(Matrix4x4 a, Matrix4x4 b)

@@ -7,7 +7,7 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-	public enum NetworkConnectionError { NoError = 0, CreateSocketOrThreadFailure = -2, ConnectionFailed = 15, InternalDirectConnectFailed = -5, TooManyConnectedPlayers = 18, AlreadyConnectedToServer = 16 }
+	public enum NetworkConnectionError { NoError = 0, CreateSocketOrThreadFailure = -2, ConnectionFailed = 15, AlreadyConnectedToServer = 16 }
 
 	public struct NetworkPlayer
 	{
@@ -15,13 +15,7 @@ namespace UnityEngine
 		public int port;
 	}
 
-	public sealed class HostData
-	{
-		public string gameName;
-		public string gameType;
-		public string[] ip;
-		public int port;
-	}
+	public sealed class HostData {}
 
 	// Server and client over TCP; messages go to every live component that declares them, on the next frames.
 	public static class Network
@@ -31,8 +25,6 @@ namespace UnityEngine
 		static TcpClient sClient;
 		static bool sIsClientAnnounced;
 
-		public static bool isServer { get { return sListener != null; } }
-		public static bool isClient { get { return sClient != null; } }
 
 		public static bool HavePublicAddress() { return false; }
 

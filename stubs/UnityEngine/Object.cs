@@ -18,7 +18,6 @@ namespace UnityEngine
 			set { mName = value; }
 		}
 
-		public int GetInstanceID() { return mId; }
 
 		public static bool operator ==(Object a, Object b)
 		{

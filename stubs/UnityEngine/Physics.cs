@@ -10,9 +10,6 @@ namespace UnityEngine
 
 	public class PhysicMaterial : Object
 	{
-		public float bounciness;
-		public float dynamicFriction;
-		public float staticFriction;
 	}
 
 	public class Collider : Component
@@ -66,7 +63,6 @@ namespace UnityEngine
 	{
 		public Collider collider;
 		public Rigidbody rigidbody;
-		public Vector3 relativeVelocity;
 		public GameObject gameObject { get { return collider.gameObject; } }
 		public Transform transform { get { return collider.transform; } }
 	}
@@ -78,7 +74,6 @@ namespace UnityEngine
 		public float angularDrag = 0.05f;
 		public bool useGravity = true;
 		public bool isKinematic;
-		public bool freezeRotation;
 		public Vector3 velocity;
 		public Vector3 angularVelocity;
 		public RigidbodyInterpolation interpolation;
@@ -120,14 +115,12 @@ namespace UnityEngine
 
 		public void AddTorque(Vector3 torque, ForceMode mode)
 		{
-			if (isKinematic || freezeRotation) return;
+			if (isKinematic) return;
 			angularVelocity += Physics.VelocityChange(torque, mode, mass);
 		}
 
 		public void AddRelativeTorque(Vector3 torque) { AddTorque(transform.TransformDirection(torque), ForceMode.Force); }
 		public void AddRelativeTorque(Vector3 torque, ForceMode mode) { AddTorque(transform.TransformDirection(torque), mode); }
-		public void Sleep() { velocity = angularVelocity = Vector3.zero; }
-		public void WakeUp() {}
 	}
 
 	public struct JointDrive
@@ -145,10 +138,6 @@ namespace UnityEngine
 		internal Vector3 mHeldOffset;
 		internal Quaternion mHeldTurn;
 		public Rigidbody connectedBody;
-		public Vector3 anchor;
-		public Vector3 axis = Vector3.right;
-		public float breakForce = float.PositiveInfinity;
-		public float breakTorque = float.PositiveInfinity;
 	}
 
 	public class FixedJoint : Joint {}
@@ -157,12 +146,10 @@ namespace UnityEngine
 	{
 		public ConfigurableJointMotion xMotion, yMotion, zMotion;
 		public ConfigurableJointMotion angularXMotion, angularYMotion, angularZMotion;
-		public JointDrive xDrive, yDrive, zDrive, slerpDrive, angularXDrive, angularYZDrive;
+		public JointDrive xDrive, yDrive, zDrive, slerpDrive;
 		public RotationDriveMode rotationDriveMode;
 		public Vector3 targetPosition;
 		public Quaternion targetRotation = Quaternion.identity;
-		public Vector3 targetVelocity;
-		public Vector3 targetAngularVelocity;
 	}
 
 	public static partial class Physics

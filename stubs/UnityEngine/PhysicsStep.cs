@@ -74,7 +74,7 @@ namespace UnityEngine
 			body.angularVelocity *= Mathf.Clamp01(1f - body.angularDrag * dt);
 			t.position += body.velocity * dt;
 			float turn = body.angularVelocity.magnitude;
-			if (turn > 0f && !body.freezeRotation) t.rotation = Quaternion.AngleAxis(turn * dt * Mathf.Rad2Deg, body.angularVelocity / turn) * t.rotation;
+			if (turn > 0f) t.rotation = Quaternion.AngleAxis(turn * dt * Mathf.Rad2Deg, body.angularVelocity / turn) * t.rotation;
 		}
 
 		static void Hold(Joint joint)

@@ -6,12 +6,10 @@ namespace UnityEngine
 	public class Material : Object
 	{
 		public Color color = Color.white;
-		public Texture mainTexture;
 		public Material() {}
-		public Material(Material source) { color = source.color; mainTexture = source.mainTexture; }
+		public Material(Material source) { color = source.color; }
 	}
 
-	public class Texture : Object {}
 
 	public class Mesh : Object
 	{
@@ -57,13 +55,8 @@ namespace UnityEngine
 	{
 		bool mEnabled = true;
 		public Material sharedMaterial;
-		public Material[] sharedMaterials = new Material[0];
-		public bool castShadows;
-		public bool receiveShadows;
 		public bool enabled { get { return mEnabled; } set { mEnabled = value; } }
-		public bool isVisible { get { return mEnabled && gameObject.activeInHierarchy; } }
 		public Material material { get { return sharedMaterial ?? (sharedMaterial = new Material()); } set { sharedMaterial = value; } }
-		public Material[] materials { get { return sharedMaterials; } set { sharedMaterials = value; } }
 	}
 
 	public class MeshRenderer : Renderer {}
@@ -71,20 +64,12 @@ namespace UnityEngine
 	public class TrailRenderer : Renderer
 	{
 		public float time;
-		public float startWidth;
-		public float endWidth;
 	}
 
 	public class ParticleSystem : Component
 	{
 		public bool isPlaying;
-		public bool enableEmission = true;
 		public bool loop = true;
-		public float emissionRate;
-		public float startSize = 1f;
-		public float startSpeed = 1f;
-		public float startLifetime = 1f;
-		public Color startColor = Color.white;
 		public int particleCount;
 		public int mEmitted;
 
@@ -108,17 +93,14 @@ namespace UnityEngine
 		public AnimationClip clip;
 		public float time;
 		public float speed = 1f;
-		public float weight;
 		public bool enabled;
 		public WrapMode wrapMode;
 		public float length { get { return clip != null ? clip.length : 0f; } }
-		public float normalizedTime { get { return length > 0f ? time / length : 0f; } set { time = value * length; } }
 	}
 
 	public class Animation : Behaviour
 	{
 		public AnimationClip clip;
-		public bool playAutomatically = true;
 		public WrapMode wrapMode;
 		Dictionary<string, AnimationState> mStates = new Dictionary<string, AnimationState>();
 		public string mPlaying;
@@ -134,13 +116,10 @@ namespace UnityEngine
 		}
 
 		public bool isPlaying { get { return mPlaying != null; } }
-		public bool IsPlaying(string name) { return mPlaying == name; }
 		public bool Play() { mPlaying = clip != null ? clip.name : ""; return true; }
 		public bool Play(string name) { mPlaying = name; this[name].time = 0f; this[name].enabled = true; return true; }
-		public void CrossFade(string name) { Play(name); }
 		public void Stop() { mPlaying = null; }
 		public void Stop(string name) { if (mPlaying == name) mPlaying = null; }
-		public void Sample() {}
 	}
 
 	public class TextAsset : Object
@@ -149,23 +128,13 @@ namespace UnityEngine
 		public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(text); } }
 	}
 
-	public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
 
 	public class Camera : Behaviour
 	{
-		public static Camera main { get { return (Camera)Object.FindObjectOfType(typeof(Camera)); } }
 		public bool orthographic = true;
 		public float orthographicSize = 5f;
-		public float nearClipPlane = 0.3f;
 		public float farClipPlane = 1000f;
-		public float fieldOfView = 60f;
-		public float depth;
-		public Color backgroundColor;
-		public CameraClearFlags clearFlags;
-		public int cullingMask = -1;
 
-		public float pixelWidth { get { return Screen.width; } }
-		public float pixelHeight { get { return Screen.height; } }
 		public float aspect { get { return (float)Screen.width / Screen.height; } }
 
 		// Orthographic projection from the camera's transform: viewport (0..1) <-> world.

@@ -4,14 +4,10 @@ namespace UnityEngine
 	public static class Time
 	{
 		public static float deltaTime;
-		public static float unscaledDeltaTime;
 		public static float time;
-		public static float realtimeSinceStartup;
 		public static float fixedDeltaTime = 0.02f;
 		public static float maximumDeltaTime = 0.3333333f;
 		public static int frameCount;
-		internal static float sFixedTimeNow;
-		internal static bool sInFixed;
 		static float sTimeScale = 1f;
 
 		public static float timeScale
@@ -20,20 +16,17 @@ namespace UnityEngine
 			set { sTimeScale = value < 0f ? 0f : value; }
 		}
 
-		public static float fixedTime { get { return sFixedTimeNow; } }
 
 		internal static void BeginFrame(float realDeltaTime)
 		{
 			frameCount++;
-			unscaledDeltaTime = realDeltaTime;
-			realtimeSinceStartup += realDeltaTime;
 			deltaTime = Mathf.Min(realDeltaTime, maximumDeltaTime) * sTimeScale;
 			time += deltaTime;
 		}
 
 		internal static void Reset()
 		{
-			deltaTime = unscaledDeltaTime = time = realtimeSinceStartup = sFixedTimeNow = 0f;
+			deltaTime = time = 0f;
 			fixedDeltaTime = 0.02f;
 			sTimeScale = 1f;
 			frameCount = 0;

@@ -41,12 +41,6 @@ namespace UnityEngine
 		public Transform GetChild(int index) { return mChildren[index]; }
 		public IEnumerator GetEnumerator() { return mChildren.ToArray().GetEnumerator(); }
 
-		public bool IsChildOf(Transform other)
-		{
-			for (Transform t = this; t is not null; t = t.mParent) if (t == other) return true;
-			return false;
-		}
-
 		public Transform Find(string path)
 		{
 			Transform t = this;
@@ -125,7 +119,6 @@ namespace UnityEngine
 		public Vector3 TransformPoint(Vector3 p) { return localToWorldMatrix.MultiplyPoint3x4(p); }
 		public Vector3 InverseTransformPoint(Vector3 p) { return worldToLocalMatrix.MultiplyPoint3x4(p); }
 		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-		public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
 
 		public void Translate(Vector3 translation) { Translate(translation, Space.Self); }
 		public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z), Space.Self); }
@@ -156,7 +149,5 @@ namespace UnityEngine
 			else rotation = q * rotation;
 		}
 
-		public void LookAt(Vector3 worldPosition) { rotation = Quaternion.LookRotation(worldPosition - position); }
-		public void LookAt(Transform target) { LookAt(target.position); }
 	}
 }

@@ -6,9 +6,6 @@ namespace tk2dRuntime.TileMap
 {
 	public class TileInfo
 	{
-		public string stringVal = string.Empty;
-		public int intVal;
-		public float floatVal;
 	}
 
 	public class LayerInfo
