@@ -16,7 +16,7 @@ public class GameTests : IDisposable
 	{
 		Player.sGasBurnRate = gasBurnRate;
 		Host.Start(Path.Combine(Path.GetTempPath(), "redline-game-" + Guid.NewGuid() + ".json"));
-		if (track != null) InAppPurchase.sInstance.mIsRallyUnlockedStat.SetStat(true, true); // as the Rally purchase would
+		if (track != null) RallyPurchase.Buy();
 		Host.Wait(1.2f);
 		Host.Tap(track == null ? "Redline" : "Rally");
 		Host.Wait(0.5f);

@@ -11,6 +11,7 @@ public class WorldTests
 	static Game Race(params string[] sections)
 	{
 		Host.Start(Path.Combine(Path.GetTempPath(), "redline-world-" + Guid.NewGuid() + ".json"));
+		RallyPurchase.Buy();
 		Config.sTrackType = Config.TrackType.kMap;
 		Config.sMapName = Levels.kMapNames[0];
 		Config.sCarSpeedRating = 0;
