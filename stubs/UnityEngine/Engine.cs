@@ -28,7 +28,6 @@ namespace UnityEngine
 		static float sFixedTime;
 
 		public static string sLoadedLevelName = "";
-		public static Action sFrameStart;
 		internal static Action sNetworkPoll;
 		public static Func<string, bool> sGuiButtonTapped = label => false;
 
@@ -74,7 +73,6 @@ namespace UnityEngine
 			sLoadedLevelName = "";
 			sFixedTime = 0f;
 			Physics.sContacts.Clear();
-			sFrameStart = null;
 			sGuiButtonTapped = label => false;
 			Time.Reset();
 			Input.Reset();
@@ -221,7 +219,6 @@ namespace UnityEngine
 		public static void Step(float realDeltaTime)
 		{
 			Time.BeginFrame(realDeltaTime);
-			if (sFrameStart != null) sFrameStart();
 			if (sNetworkPoll != null) sNetworkPoll();
 			global::PluginEvents.Flush();
 			StartPending();
