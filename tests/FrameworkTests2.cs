@@ -106,6 +106,10 @@ public partial class FrameworkTests
 		Assert.Equal(NoSwipe.SwipeDir.kUp, drag(240f, 100f, 242f, 200f));
 		Assert.Equal(NoSwipe.SwipeDir.kRightDown, drag(100f, 200f, 200f, 100f));
 		Assert.Equal(NoSwipe.SwipeDir.kNone, drag(100f, 100f, 104f, 104f));
+		// A second NoSwipe removes itself and leaves the first in place.
+		new GameObject("Again").AddComponent<NoSwipe>();
+		Frames(1);
+		Assert.Same(swipe, NoSwipe.sInstance);
 
 		NoTilt tilt = new GameObject("Tilt").AddComponent<NoTilt>();
 		Input.acceleration = new Vector3(0.5f, -0.25f, -1f);
@@ -230,7 +234,17 @@ public partial class FrameworkTests
 		listener.mString = new[] { "left", "right" };
 		listener.SendMessage("OnAnimationEventInt", 1);
 		listener.SendMessage("OnAnimationEventString", "!");
+		listener.mType = NoAnimEventListener.OverrideType.kFloat;
+		listener.mFloat = new[] { 0.5f };
+		listener.SendMessage("OnAnimationEventInt", 0);
 		Assert.Equal("e-1right!", events);
+		// A listener with only a typed handler still gets its value.
+		NoAnimEventListener floats = new GameObject("AnimFloat").AddComponent<NoAnimEventListener>();
+		floats.mType = NoAnimEventListener.OverrideType.kFloat;
+		floats.mFloat = new[] { 0.5f, 2f };
+		floats.HandleAnimEventFloat += f => events += f;
+		floats.SendMessage("OnAnimationEventInt", 1);
+		Assert.Equal("e-1right!2", events);
 	}
 
 	// F4 on the physics stand-in (tests/PhysicsTests.cs covers NoBounce, the buoyant sphere and trigger enter).
@@ -275,6 +289,10 @@ public partial class FrameworkTests
 		}
 		finally { NoPickup.HandlePickup -= onPickup; }
 		Assert.True(picked == "Car1" && !pickup.isActive && pickup.info == null);
+		// The centre 0.2 above the surface y = 0: a cap 0.3 deep of the sphere is under water.
+		volume.transform.position = new Vector3(0f, 0.2f, 0f);
+		Frames(2);
+		Assert.Equal(0.216f, pct, 3);
 		volume.transform.position = new Vector3(0f, 2f, 0f);
 		Frames(240);
 		Assert.True(!volume.IsUnderwater && volume.GetBuoyancyForce() == Vector3.zero);

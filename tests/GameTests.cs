@@ -198,6 +198,7 @@ public class GameTests : IDisposable
 	public void G14_BestDistanceIsMarkedAndPassingItIsAnnounced()
 	{
 		Game game = Race(null, 5f);
+		game.AddPoints(300);
 		Over(game);
 		int best = PlayerPrefs.GetInt("HighDistance");
 		Player.sGasBurnRate = 0.25f;
@@ -206,6 +207,12 @@ public class GameTests : IDisposable
 		DistanceLine marker = (DistanceLine)UnityEngine.Object.FindObjectOfType(typeof(DistanceLine));
 		Assert.True(marker.transform.GetChild(0).GetComponent<Renderer>().enabled);
 		Assert.NotNull(marker.GetComponent<NoLinePoint>().mLine);
+		// Points come in steps: one lands on the best score, the next passes it.
+		Assert.Equal(300, Game.sHighScore);
+		game.AddPoints(Game.sHighScore - game.score);
+		Assert.NotEqual("New High Score!", Text("/Hud/Messenger/Message"));
+		game.AddPoints(100);
+		Assert.Equal("New High Score!", Text("/Hud/Messenger/Message"));
 		Until(() => game.distance > best, 10f);
 		Assert.Equal("New High Dis!", Text("/Hud/Messenger/Message"));
 	}

@@ -38,26 +38,28 @@ public class NoAnimEventListener : MonoBehaviour
     
     private void OnAnimationEventInt( int inInt )
     {
-        if( HandleAnimEventInt != null )
+        switch( mType )
         {
-            switch( mType )
-            {
-            case OverrideType.kNone:
+        case OverrideType.kNone:
+            if( HandleAnimEventInt != null )
                 HandleAnimEventInt( inInt );
-                break;
-            case OverrideType.kInt:
+            break;
+        case OverrideType.kInt:
+            if( HandleAnimEventInt != null )
                 HandleAnimEventInt( mInt[inInt] );
-                break;
-            case OverrideType.kFloat:
+            break;
+        case OverrideType.kFloat:
+            if( HandleAnimEventFloat != null )
                 HandleAnimEventFloat( mFloat[inInt] );
-                break;
-            case OverrideType.kString:
+            break;
+        case OverrideType.kString:
+            if( HandleAnimEventString != null )
                 HandleAnimEventString( mString[inInt] );
-                break;
-            case OverrideType.kObject:
+            break;
+        case OverrideType.kObject:
+            if( HandleAnimEventObject != null )
                 HandleAnimEventObject( mObject[inInt] );
-                break;
-            }
+            break;
         }
     }
     

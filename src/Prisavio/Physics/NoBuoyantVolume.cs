@@ -37,7 +37,7 @@ public class NoBuoyantVolume : MonoBehaviour
 
     private Vector3 GetSurfacePos(Vector3 inPos)
     {
-        Vector3 _pos = Vector3.zero;
+        Vector3 _pos = new Vector3(inPos.x, 0.0f, inPos.z);
         return _pos;
     }
 

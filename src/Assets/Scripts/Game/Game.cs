@@ -169,7 +169,7 @@ public class Game : MonoBehaviour
 
 		public void AddPoints(int inPoints)
 		{
-				if(mScore < sHighScore && mScore + inPoints > sHighScore)
+				if(mScore <= sHighScore && mScore + inPoints > sHighScore)
 				{
 						if(HandleHighScore != null)
 								HandleHighScore();

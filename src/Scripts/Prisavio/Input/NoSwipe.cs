@@ -79,7 +79,8 @@ public class NoSwipe : MonoBehaviour
 
 	void OnDestroy()
 	{
-		sGlobalInstance = null;
+		if (sGlobalInstance == this)
+			sGlobalInstance = null;
 	}
 
     void Update()
