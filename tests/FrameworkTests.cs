@@ -93,7 +93,7 @@ public partial class FrameworkTests
 		Assert.True(name == "Ann" && !stats.GetBoolStat("sound").value && stats.GetFloatStat("best").value == 2.25f);
 
 		Cam();
-		Btn("Delete", 0f, go => go.AddComponent<NoCloudDelete>().mKeys = new string[0]);
+		Btn("Delete", 0f, go => go.AddComponent<NoCloudDelete>());
 		Frames(1);
 		Host.Tap("Delete");
 		Assert.True(name == "anon" && stats.GetBoolStat("sound").value && stats.GetFloatStat("best").value == 1.5f);
@@ -332,7 +332,7 @@ public partial class FrameworkTests
 		Begin();
 		Cam();
 		Make<NoStatBool>(b => b.mKey = "reviewed");
-		Make<NoStoreKit>(k => k.mProductInfos = new List<ProductInfo>());
+		new GameObject("StoreKit").AddComponent<NoStoreKit>();
 		Btn("Site", -4f, go => go.AddComponent<NoButtonURL>().mUrl = "http://example.com");
 		Btn("Twitter", -2f, go => go.AddComponent<NoUrlButton>().mIsTwitter = true);
 		Btn("Google", 0f, go => go.AddComponent<NoUrlButton>().mIsGoogle = true);

@@ -321,7 +321,7 @@ public partial class FrameworkTests
 		try
 		{
 			Transform hand = new GameObject("Hand").transform;
-			NoJointAnimation recorder = Make<NoJointAnimation>(a => { a.mIsRecording = true; a.mControls = new[] { hand }; a.mAnimationFiles = new TextAsset[0]; a.mDir = "redline-anim"; a.mName = "Wave"; });
+			NoJointAnimation recorder = Make<NoJointAnimation>(a => { a.mIsRecording = true; a.mControls = new[] { hand }; a.mDir = "redline-anim"; a.mName = "Wave"; });
 			recorder.mT = 1f;
 			hand.rotation = Quaternion.Euler(0f, 0f, 90f);
 			recorder.AddKey();

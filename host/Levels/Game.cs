@@ -1,7 +1,6 @@
 // The level "Game": the race with its stats, HUD, results, missions and debug HUD, as the scene held them.
 // Track, Player, camera and death coins are made by Game.Awake; the Resources they load are in GameResources.cs.
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 
 public static partial class Levels
@@ -109,9 +108,7 @@ public static partial class Levels
 	{
 		GameObject go = Node("SoundManager", null);
 		foreach (string sound in kGameSoundNames) Node(sound, go.transform).AddComponent<AudioSource>().playOnAwake = false;
-		NoSoundManager manager = go.AddComponent<NoSoundManager>();
-		typeof(NoSoundManager).GetField("mRandomSourceDefinitions", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(manager, new NoSoundManager.RandomSourceDefinition[0]);
-		return manager;
+		return go.AddComponent<NoSoundManager>();
 	}
 
 	// "/StatsTracks/<map>/Time" and ".../Stars" for every Rally track; the Time stats in map order.

@@ -1,6 +1,7 @@
 // Stand-in for Unity's GameObject, written for this project: components, activation, tags and look-ups.
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 
 namespace UnityEngine
 {
@@ -55,12 +56,28 @@ namespace UnityEngine
 				if (GetComponent(r.m_Type0) == null) AddComponent(r.m_Type0);
 			}
 			Component c = (Component)Activator.CreateInstance(type, true);
+			if (c is MonoBehaviour) Serialized(c);
 			c.mGameObject = this;
 			c.mIsTemplate = mIsTemplate;
 			if (c is Transform) mTransform = (Transform)c;
 			mComponents.Add(c);
 			Engine.Added(c);
 			return c;
+		}
+
+		// As Unity's serializer makes them: serialized arrays and lists start empty, never null.
+		static void Serialized(Component c)
+		{
+			for (Type t = c.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
+			{
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					bool isList = f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>);
+					if (!(f.FieldType.IsArray || isList) || f.GetValue(c) != null || f.IsInitOnly || f.IsNotSerialized) continue;
+					if (!f.IsPublic && !f.IsDefined(typeof(SerializeField), false)) continue;
+					f.SetValue(c, isList ? Activator.CreateInstance(f.FieldType) : Array.CreateInstance(f.FieldType.GetElementType(), 0));
+				}
+			}
 		}
 
 		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
