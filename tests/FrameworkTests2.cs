@@ -198,6 +198,10 @@ public partial class FrameworkTests
 		Transform col = batch.transform.Find("Col");
 		MeshCollider built = col.GetComponent<MeshCollider>();
 		Assert.True(col.position == new Vector3(1f, 2f, 0f) && built.sharedMesh.triangles.Length == 3 && built.sharedMesh.bounds.center == new Vector3(0.5f, 0.5f, 0f));
+		// A copy builds its own colliders from its own saved list and leaves the original's alone.
+		Mesh mesh0 = built.sharedMesh;
+		Transform copy = ((GameObject)UnityEngine.Object.Instantiate(saved.gameObject)).transform;
+		Assert.True(mesh0 == built.sharedMesh && copy.Find("Ground/Col").GetComponent<MeshCollider>().sharedMesh.triangles.Length == 3);
 	}
 
 	[Fact]

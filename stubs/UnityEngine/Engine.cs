@@ -414,23 +414,33 @@ namespace UnityEngine
 		{
 			for (Type type = c.GetType(); type != typeof(Component) && type != null; type = type.BaseType)
 			{
-				foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-				{
-					object value = f.GetValue(c);
-					Object target;
-					if (value is Object && map.TryGetValue((Object)value, out target)) f.SetValue(c, target);
-					else if (value is Array && typeof(Object).IsAssignableFrom(value.GetType().GetElementType()))
-					{
-						Array array = (Array)((Array)value).Clone();
-						for (int i = 0; i < array.Length; i++)
-						{
-							Object item = array.GetValue(i) as Object;
-							if (item is not null && map.TryGetValue(item, out target)) array.SetValue(target, i);
-						}
-						f.SetValue(c, array);
-					}
-				}
+				foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) f.SetValue(c, Copy(f.GetValue(c), map));
 			}
+		}
+
+		// As Unity copies serialized values: arrays, lists and [Serializable] objects anew, references into the tree to the copy's own.
+		static object Copy(object value, Dictionary<Object, Object> map)
+		{
+			Object target;
+			if (value is Object) return map.TryGetValue((Object)value, out target) ? target : value;
+			if (value is Array)
+			{
+				Array array = (Array)((Array)value).Clone();
+				if (array.GetType().GetElementType().IsValueType) return array;
+				for (int i = 0; i < array.Length; i++) array.SetValue(Copy(array.GetValue(i), map), i);
+				return array;
+			}
+			Type type = value == null ? null : value.GetType();
+			if (type != null && type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+			{
+				IList list = (IList)Activator.CreateInstance(type);
+				foreach (object item in (IList)value) list.Add(Copy(item, map));
+				return list;
+			}
+			if (type == null || !type.IsClass || type.Assembly == typeof(object).Assembly || !type.IsDefined(typeof(SerializableAttribute), false)) return value;
+			object copy = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(value, null);
+			foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)) f.SetValue(copy, Copy(f.GetValue(copy), map));
+			return copy;
 		}
 
 		// Coroutines.
