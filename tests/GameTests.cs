@@ -272,7 +272,23 @@ public class GameTests : IDisposable
 		Until(() => game.player.gear > 0, 60f);
 		Host.Wait(2f);
 		Assert.InRange(camera.orthographicSize, 4.6f, 5f);
-		Assert.Equal(5, GameObject.Find("/Clouds/Clouds").transform.childCount);
+		// The clouds ride with the camera: as the car drives they drift across, and new ones come in.
+		Transform clouds = game.gameCamera.transform.Find("Clouds/Clouds");
+		Func<Transform, string> look = c => c.gameObject.activeSelf ? c.localPosition.ToString() : "off";
+		string[] seen = Enumerable.Range(0, clouds.childCount).Select(i => look(clouds.GetChild(i))).ToArray();
+		bool drifted = false, came = false;
+		for (float t = 0f; t < 10f; t += 0.5f)
+		{
+			Host.Wait(0.5f);
+			for (int i = 0; i < seen.Length; i++)
+			{
+				string now = look(clouds.GetChild(i));
+				drifted |= seen[i] != "off" && now != "off" && now != seen[i];
+				came |= seen[i] == "off" && now != "off";
+				seen[i] = now;
+			}
+		}
+		Assert.True(drifted && came);
 		Assert.NotNull(WorldRenderer.sInstance);
 	}
 

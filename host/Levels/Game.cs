@@ -68,7 +68,6 @@ public static partial class Levels
 		GameObject debug = Node("DebugHud", null);
 		debug.AddComponent<DebugHud>();
 		debug.AddComponent<DebugHudController>();
-		BuildClouds();
 		return game;
 	}
 
@@ -194,16 +193,5 @@ public static partial class Levels
 		GameObject go = Node(name, parent);
 		Add<NoAchievement>(go, c => { c.mID = "redline.mission." + name.ToLower(); c.mAndroidID = c.mID; });
 		return Add<T>(go, c => { c.mDescription = description; setup(c); });
-	}
-
-	// The background clouds, seen by their own camera; the cloud prefab is an inactive scene object.
-	static void BuildClouds()
-	{
-		GameObject go = Node("Clouds", null, new Vector3(0, -100, 0));
-		Camera camera = go.AddComponent<Camera>();
-		GameObject cloud = Node("Cloud", go.transform);
-		cloud.AddComponent<Renderer>();
-		cloud.SetActive(false);
-		Add<Clouds>(go, c => { c.mCamera = camera; c.mCloudPrefabs = new[] { cloud }; });
 	}
 }

@@ -22,7 +22,8 @@ public static partial class Levels
 		Engine.RegisterResource("Game/DeathCoin", () => new GameObject("DeathCoin", typeof(Renderer), typeof(SphereCollider), typeof(Rigidbody)));
 	}
 
-	// GameCamera: root -> follower -> horizontal -> vertical -> the orthographic camera.
+	// GameCamera: root -> follower -> horizontal -> vertical -> the orthographic camera. The background clouds
+	// ride along on the root, seen by their own camera; the cloud prefab is an inactive object.
 	static Object GameCameraRig()
 	{
 		GameObject go = new GameObject("GameCamera");
@@ -30,6 +31,13 @@ public static partial class Levels
 		foreach (string name in new[] { "Follower", "Horizontal", "Vertical", "Camera" }) t = Node(name, t).transform;
 		t.gameObject.AddComponent<Camera>();
 		go.AddComponent<GameCamera>();
+		GameObject clouds = Node("Clouds", go.transform, new Vector3(0, -100, 0));
+		clouds.transform.localRotation = Quaternion.Euler(90, 0, 0);
+		Camera camera = clouds.AddComponent<Camera>();
+		GameObject cloud = Node("Cloud", clouds.transform);
+		cloud.AddComponent<Renderer>();
+		cloud.SetActive(false);
+		Add<Clouds>(clouds, c => { c.mCamera = camera; c.mCloudPrefabs = new[] { cloud }; });
 		return go;
 	}
 
