@@ -215,6 +215,7 @@ public class GameTests : IDisposable
 		Assert.Equal("New High Score!", Text("/Hud/Messenger/Message"));
 		Until(() => game.distance > best, 10f);
 		Assert.Equal("New High Dis!", Text("/Hud/Messenger/Message"));
+		Assert.InRange(Vector3.Distance(game.player.pos, marker.transform.position), 0f, 2.5f);
 	}
 
 	[Fact]

@@ -52,17 +52,17 @@ public class WorldTests
 	[Fact]
 	public void G10_PickupsRaiseGasAndGearCoinsAreBankedAndTurnsScoreDriftPoints()
 	{
-		Game game = Race("Start", "Straight", "CornerLeft", "Checkpoint", "Finish");
+		Game game = Race("Start", "Straight", "Straight", "CornerLeft", "Checkpoint", "Finish");
 		Player player = game.player;
-		Section straight = Next(game, 1);
+		Section straight = Next(game, 2);
 		straight.SetGas(true);
 		straight.SetBoost(true);
 		straight.SetCoin(true);
-		Next(game, 2).SetDrift(true);
+		Next(game, 3).SetDrift(true);
 		float gas = 0f;
 		int carried = 0;
 		player.HandleTriggerHit += t => { if (t == TriggerInfo.Type.kGas) gas = player.gas; else if (t == TriggerInfo.Type.kBank) carried = player.coins; };
-		Reach(game, 31f);
+		Reach(game, 33f);
 		Assert.Equal(2, player.gear);
 		Assert.Equal(Player.sSpeeds[Config.sCarSpeedRating, 2], player.GetComponent<NoLinePointMover>().mVel);
 		Assert.True(player.gas > gas && gas > 0f);
@@ -83,10 +83,10 @@ public class WorldTests
 		Game game = Race("Start", "Straight", "Oil", "StraightRocks", "Finish");
 		Player player = game.player;
 		Next(game, 1).SetCoin(true);
-		Reach(game, 43f);
+		Reach(game, 29f);
 		Host.Tap("TurnLeft");
 		Assert.Equal(0f, player.pos.x, 2);
-		Reach(game, 53f);
+		Reach(game, 39f);
 		Steer(game, -1f);
 		Steer(game, 0f);
 		Until(() => !player.isAlive, 5f);
@@ -99,16 +99,16 @@ public class WorldTests
 	{
 		Game game = Race("Start", "Pond", "Traffic", "Whoops", "Finish");
 		Player player = game.player;
-		Reach(game, 21f);
+		Reach(game, 7f);
 		float gas = player.gas;
-		Reach(game, 27f);
+		Reach(game, 13f);
 		Assert.Equal(gas, player.gas);
-		Reach(game, 30f);
+		Reach(game, 16f);
 		Assert.True(player.gas < gas);
-		Reach(game, 38f);
+		Reach(game, 24f);
 		Host.Tap("TurnLeft");
 		Assert.Equal(0f, player.pos.x, 2);
-		Reach(game, 46f);
+		Reach(game, 32f);
 		Steer(game, -1f);
 		bool free = false, over = false;
 		player.HandleFree += () => free = true;
@@ -132,39 +132,39 @@ public class WorldTests
 		Assert.Equal(1, traffic.mRightRenderers.Count(r => r.enabled));
 
 		OilBarrel oil = (OilBarrel)UnityEngine.Object.FindObjectOfType(typeof(OilBarrel));
-		Reach(game, 23f);
+		Reach(game, 9f);
 		Assert.False(oil.transform.Find("Barrel").rigidbody.isKinematic);
 		Assert.False(oil.mShadow.enabled);
 
 		Godzilla godzilla = (Godzilla)UnityEngine.Object.FindObjectOfType(typeof(Godzilla));
-		Reach(game, 46f);
+		Reach(game, 32f);
 		Assert.False(godzilla.mColliders[0].enabled);
 		Steer(game, new[] { 0f, -1f, 1f, -2f, 2f }.First(x => godzilla.mRubble.All(r => Mathf.Abs(r.position.x - x) > 0.5f)));
-		Reach(game, 51f);
+		Reach(game, 37f);
 		Assert.True(godzilla.mColliders[0].enabled);
 
 		Boat boat = (Boat)UnityEngine.Object.FindObjectOfType(typeof(Boat));
-		Reach(game, 65f);
+		Reach(game, 51f);
 		Steer(game, boat.mBoatTransform.position.x);
-		Reach(game, 78f);
+		Reach(game, 64f);
 		Assert.Equal(0f, Vector3.Distance(boat.mBoatTransform.position, player.carPos), 3);
 		Steer(game, boat.mDockEnd.position.x);
-		Reach(game, 94f);
+		Reach(game, 80f);
 		Assert.False(boat.mEndDeath[0].collider.enabled);
 		Host.Frame();
 		Assert.NotEqual(player.carPos, boat.mBoatTransform.position);
 
-		Reach(game, 95f);
+		Reach(game, 81f);
 		Transform ship = ((Ship)UnityEngine.Object.FindObjectOfType(typeof(Ship))).transform;
 		float open = ship.Find("WorldObjects/Ship/Ship(Clone)/Ship").position.x;
 		foreach (Transform block in ship.Find("WorldObjects")) if (block.name == "RoadClosed") Assert.Equal(Mathf.Abs(block.position.x - open) > 0.5f, block.gameObject.activeSelf);
 		Steer(game, open);
-		Reach(game, 121f);
+		Reach(game, 107f);
 		Assert.True(player.isAlive);
 
 		Transform herd = ((CowStampede)UnityEngine.Object.FindObjectOfType(typeof(CowStampede))).transform;
 		float[] cows = herd.Cast<Transform>().Where(c => c.name == "Cow").Select(c => c.position.x).ToArray();
-		Reach(game, 123f);
+		Reach(game, 109f);
 		Host.Wait(0.5f);
 		Assert.All(herd.Cast<Transform>().Where(c => c.name == "Cow").Zip(cows), c => Assert.True(c.First.position.x > c.Second));
 	}
@@ -179,7 +179,7 @@ public class WorldTests
 			Section straight = Next(game, 1);
 			straight.SetGas(true);
 			Assert.NotNull(straight.transform.Find("Gas(Clone)/Cow"));
-			Reach(game, 22f);
+			Reach(game, 8f);
 			Assert.Equal(1, game.player.gear);
 		}
 		finally

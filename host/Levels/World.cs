@@ -20,7 +20,8 @@ public static partial class Levels
 
 	static partial void RegisterWorld()
 	{
-		RegisterSection("Start", Section.Type.kStart, 0, 1, 0, kSectionLength, null);
+		// 2 long: Game counts a run's distance from -2 at its start, Track from its end.
+		RegisterSection("Start", Section.Type.kStart, 0, 1, 0, 2f, null);
 		RegisterSection("Straight", Section.Type.kNormal, 0, 12, 0, kSectionLength, null);
 		RegisterSection("CornerLeft", Section.Type.kTurnLeft, 0, 6, -1, 0f, null);
 		RegisterSection("CornerRight", Section.Type.kTurnRight, 0, 6, 1, 0f, null);
