@@ -308,17 +308,23 @@ public partial class FrameworkTests
 			GameObject lower = new GameObject("Lower");
 			lower.transform.position = Vector3.up;
 			NoJoint joint = arm.AddComponent<NoJoint>();
-			Set(joint, "mParent", new GameObject("Upper", typeof(Rigidbody)));
+			GameObject upper = new GameObject("Upper", typeof(Rigidbody));
+			upper.rigidbody.isKinematic = true;
+			Set(joint, "mParent", upper);
 			Set(joint, "mChild", lower);
 			return arm.AddComponent<NoJointRig>();
 		});
-		Assert.True(rig.GetComponent<NoJoint>().jointName == "Lower" && GameObject.Find("Lower").rigidbody != null);
+		Rigidbody lower = GameObject.Find("Lower").rigidbody;
+		Assert.True(rig.GetComponent<NoJoint>().jointName == "Lower" && lower != null);
 		rig.SendMessage("CreateRig");
 		Transform control = GameObject.Find("/ArmRig/Lower").transform;
 		Assert.Equal(Vector3.up, control.position);
 		control.rotation = Quaternion.Euler(0f, 0f, 30f);
 		Frames(2);
 		Assert.Equal(control.rotation, rig.transform.Find("UpperLowerJoint").GetComponent<ConfigurableJoint>().targetRotation);
+		// The kinematic upper body holds the joint, the joint holds the lower body at its offset under gravity, turned by the drive.
+		Frames(60);
+		Assert.True(lower.position == Vector3.up && lower.rotation == control.rotation);
 
 		string data = Application.dataPath;
 		Application.dataPath = Path.GetTempPath();

@@ -132,7 +132,11 @@ public class PhysicsTests
 			car.transform.Rotate(0f, 3f, 0f);
 			Engine.Step(1f / 60f);
 		}
-		Assert.True(bounce.offset.magnitude < 0.5f);
+		// Left behind when the base moves, it swings on its spring and settles.
+		Frames(15);
+		Assert.True(bounce.offset.magnitude > 0.5f);
+		Frames(600);
+		Assert.True(bounce.offset.magnitude < 0.05f);
 	}
 
 	// Boat and Godzilla switch trigger colliders on and off; pooled pickups come and go with their objects.

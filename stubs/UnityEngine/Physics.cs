@@ -134,10 +134,23 @@ namespace UnityEngine
 	[RequireComponent(typeof(Rigidbody))]
 	public class Joint : Component
 	{
-		internal bool mIsHeld;
-		internal Vector3 mHeldOffset;
-		internal Quaternion mHeldTurn;
-		public Rigidbody connectedBody;
+		internal Vector3 mOffset;
+		internal Quaternion mTurn;
+		Rigidbody mConnectedBody;
+
+		// Connecting keeps the joint's body where it is now, in the connected body's frame.
+		public Rigidbody connectedBody
+		{
+			get { return mConnectedBody; }
+			set
+			{
+				mConnectedBody = value;
+				if (value == null) return;
+				Transform t = value.transform;
+				mOffset = Quaternion.Inverse(t.rotation) * (transform.position - t.position);
+				mTurn = Quaternion.Inverse(t.rotation) * transform.rotation;
+			}
+		}
 	}
 
 	public class FixedJoint : Joint {}

@@ -1,6 +1,6 @@
 // Stand-in for Unity's physics step, written for this project: bodies integrated under forces and gravity,
-// joints held at their offset, and trigger/collision Enter/Stay/Exit messages from pairwise overlap tests.
-// No collision response. The engine stand-in calls Simulate after each FixedUpdate.
+// joints holding bodies at their offset or on their drives' springs, and trigger/collision Enter/Stay/Exit
+// messages from pairwise overlap tests. No collision response. The engine stand-in calls Simulate after each FixedUpdate.
 using System;
 using System.Collections.Generic;
 
@@ -37,10 +37,11 @@ namespace UnityEngine
 				Rigidbody body = c as Rigidbody;
 				if (body is not null && !body.isKinematic && c.gameObject.activeInHierarchy) Integrate(body, dt);
 			}
+			HashSet<Rigidbody> held = new HashSet<Rigidbody>();
 			foreach (Component c in all)
 			{
 				Joint joint = c as Joint;
-				if (joint is not null && joint.gameObject.activeInHierarchy) Hold(joint);
+				if (joint is not null && joint.gameObject.activeInHierarchy) Hold(joint, held, dt);
 			}
 			List<Shape> moving = new List<Shape>();
 			List<Shape> still = new List<Shape>();
@@ -77,21 +78,47 @@ namespace UnityEngine
 			if (turn > 0f) t.rotation = Quaternion.AngleAxis(turn * dt * Mathf.Rad2Deg, body.angularVelocity / turn) * t.rotation;
 		}
 
-		static void Hold(Joint joint)
+		// A joint holds its body in the connected body's frame; when its body is kinematic or already held this step,
+		// it holds the connected body in its body's frame instead, turned by a slerp drive to targetRotation (the scripts
+		// drive only connected bodies). Free linear axes of a ConfigurableJoint follow their drive's spring and damper.
+		static void Hold(Joint joint, HashSet<Rigidbody> held, float dt)
 		{
 			Rigidbody body = joint.GetComponent<Rigidbody>();
 			Rigidbody other = joint.connectedBody;
-			if (body == null || other == null || body.isKinematic) return;
-			Transform t = other.transform;
-			if (!joint.mIsHeld)
+			if (body == null || other == null) return;
+			ConfigurableJoint c = joint as ConfigurableJoint;
+			Vector3 offset = joint.mOffset;
+			Quaternion turn = joint.mTurn;
+			if (body.isKinematic || held.Contains(body))
 			{
-				joint.mIsHeld = true;
-				joint.mHeldOffset = Quaternion.Inverse(t.rotation) * (body.position - t.position);
-				joint.mHeldTurn = Quaternion.Inverse(t.rotation) * body.rotation;
+				Rigidbody lead = body;
+				body = other;
+				other = lead;
+				turn = Quaternion.Inverse(turn);
+				offset = -(turn * offset);
+				if (c is not null && c.rotationDriveMode == RotationDriveMode.Slerp && c.slerpDrive.positionSpring > 0f) turn = c.targetRotation * turn;
 			}
-			body.position = t.position + t.rotation * joint.mHeldOffset;
-			body.rotation = t.rotation * joint.mHeldTurn;
-			body.velocity = other.velocity;
+			if (body.isKinematic) return;
+			held.Add(body);
+			Transform t = other.transform;
+			Quaternion back = Quaternion.Inverse(t.rotation);
+			Vector3 p = back * (body.position - t.position);
+			Vector3 v = back * (body.velocity - other.velocity);
+			ConfigurableJointMotion[] motions = c is null ? new ConfigurableJointMotion[3] : new[] { c.xMotion, c.yMotion, c.zMotion };
+			JointDrive[] drives = c is null ? new JointDrive[3] : new[] { c.xDrive, c.yDrive, c.zDrive };
+			for (int i = 0; i < 3; i++)
+			{
+				// Velocity from the spring at the position just integrated: stable at the fixed step.
+				if (motions[i] == ConfigurableJointMotion.Free) v[i] += (drives[i].positionSpring * (offset[i] - p[i]) - drives[i].positionDamper * v[i]) / body.mass * dt;
+				else
+				{
+					p[i] = offset[i];
+					v[i] = 0f;
+				}
+			}
+			body.position = t.position + t.rotation * p;
+			body.rotation = t.rotation * turn;
+			body.velocity = other.velocity + t.rotation * v;
 		}
 
 		// Pairs: at least one side on a Rigidbody, not both on the same one; collisions need a non-kinematic body.
