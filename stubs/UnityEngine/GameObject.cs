@@ -73,7 +73,7 @@ namespace UnityEngine
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
 					bool isList = f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>);
-					if (!(f.FieldType.IsArray || isList) || f.GetValue(c) != null || f.IsInitOnly || f.IsNotSerialized) continue;
+					if (!(f.FieldType.IsArray || isList) || f.GetValue(c) != null || f.IsInitOnly || (f.Attributes & FieldAttributes.NotSerialized) != 0) continue;
 					if (!f.IsPublic && !f.IsDefined(typeof(SerializeField), false)) continue;
 					f.SetValue(c, isList ? Activator.CreateInstance(f.FieldType) : Array.CreateInstance(f.FieldType.GetElementType(), 0));
 				}
