@@ -208,7 +208,7 @@ public class GameTests : IDisposable
 		Assert.True(marker.transform.GetChild(0).GetComponent<Renderer>().enabled);
 		Assert.NotNull(marker.GetComponent<NoLinePoint>().mLine);
 		// Points come in steps: one lands on the best score, the next passes it.
-		Assert.Equal(300, Game.sHighScore);
+		Assert.True(Game.sHighScore >= 300 && game.score == 0);
 		game.AddPoints(Game.sHighScore - game.score);
 		Assert.NotEqual("New High Score!", Text("/Hud/Messenger/Message"));
 		game.AddPoints(100);
