@@ -418,6 +418,8 @@ namespace UnityEngine
 			}
 		}
 
+		static readonly MethodInfo sMemberwiseClone = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic);
+
 		// As Unity copies serialized values: arrays, lists and [Serializable] objects anew, references into the tree to the copy's own.
 		static object Copy(object value, Dictionary<Object, Object> map)
 		{
@@ -438,7 +440,7 @@ namespace UnityEngine
 				return list;
 			}
 			if (type == null || !type.IsClass || type.Assembly == typeof(object).Assembly || !type.IsDefined(typeof(SerializableAttribute), false)) return value;
-			object copy = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(value, null);
+			object copy = sMemberwiseClone.Invoke(value, null);
 			foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)) f.SetValue(copy, Copy(f.GetValue(copy), map));
 			return copy;
 		}
