@@ -42,11 +42,12 @@ public static partial class Host
 	{
 		string[] words = line.Trim().Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
 		string arg = words.Length > 1 ? words[1].Trim() : "";
+		float seconds;
 		switch (words.Length > 0 ? words[0] : "")
 		{
 			case "tap": output.WriteLine(Tap(arg) ? "tapped " + arg : "no active button " + arg); break;
 			case "key": Key(arg, output); break;
-			case "wait": Wait(float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture)); break;
+			case "wait" when float.TryParse(arg, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out seconds): Wait(seconds); break;
 			case "look": Look(output); break;
 			case "quit": return false;
 			default: output.WriteLine("commands: tap NAME | key NAME | wait SECONDS | look | quit"); break;

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
 
@@ -75,6 +76,63 @@ public class WorldTests
 		Assert.True(carried >= 1);
 		Assert.Equal(carried, game.coins);
 		Assert.Equal(0, player.coins);
+	}
+
+	// A drift pickup in a turn that follows a drift turn goes on with the one drift count.
+	[Fact]
+	public void DriftPointsComeOncePerDriftDistanceThroughTurnAfterTurn()
+	{
+		Game game = Race("Start", "Straight", "CornerLeft", "CornerLeft", "Straight", "Finish");
+		Player player = game.player;
+		Next(game, 2).SetDrift(true);
+		Next(game, 3).SetDrift(true);
+		bool drifting = false;
+		int points = 0;
+		float distance = 0f;
+		player.HandleDriftStateChanged += s => drifting = s != Player.DriftState.kNone;
+		player.HandleDriftPoint += g => points++;
+		Vector3 last = player.pos;
+		Until(() =>
+		{
+			if (drifting) distance += Vector3.Distance(player.pos, last);
+			last = player.pos;
+			return points > 0 && !drifting;
+		}, 20f);
+		Assert.True(distance > 15f);
+		Assert.InRange(points, (int)(distance / 2.5f) - 1, (int)(distance / 2.5f) + 1);
+	}
+
+	// A wall is found by its collider on a map, which has no finish section kept aside, and with no game center the
+	// finish still ends the run. Then a section without a camera line switches off and on, and a minimum group is
+	// filled even when its key's chance is zero.
+	[Fact]
+	public void MapSectionsAreFoundByColliderAndSwitchWhateverTheirSetup()
+	{
+		Game game = Race("Start", "Oil", "Straight", "Finish");
+		Section oil = Next(game, 1), straight = Next(game, 2);
+		Assert.Same(straight, game.track.GetSectionFromCollider(straight.mColiders[0]));
+		UnityEngine.Object.Destroy(NoGameCenter.sInstance.gameObject);
+		bool over = false;
+		game.HandleGameOver += () => over = true;
+		Until(() => over, 10f);
+		Assert.True(game.player.isAlive);
+
+		bool active = true;
+		straight.HandleActivate += a => active = a;
+		straight.mCameraLine = null;
+		straight.SetIsActive(false);
+		Assert.True(!active && !straight.mLines[0].gameObject.activeSelf);
+		straight.SetIsActive(true);
+		Assert.True(active && straight.mLines[0].gameObject.activeSelf);
+
+		WorldObjectInfo barrel = oil.mWorldObjectInfos.First(i => i.mType == WorldObject.Type.kDynamic);
+		barrel.mIsMinimum = barrel.mIsMinimumKey = true;
+		barrel.mMinimumCount = 1;
+		barrel.mProbability = 0f;
+		oil.SetIsActive(false);
+		Assert.Null(UnityEngine.Object.FindObjectOfType(typeof(OilBarrel)));
+		Assert.True(Task.Run(() => oil.SetIsActive(true)).Wait(5000));
+		Assert.NotNull(UnityEngine.Object.FindObjectOfType(typeof(OilBarrel)));
 	}
 
 	[Fact]

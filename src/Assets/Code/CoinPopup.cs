@@ -41,7 +41,10 @@ public class CoinPopup : MonoBehaviour
         mIsProcessing = false;
         mDotText.renderer.enabled = false;
 
-        NoSoundManager.sInstance.Play("CoinsBanked");
+        if (Config.sIsSound)
+        {
+            NoSoundManager.sInstance.Play("CoinsBanked");
+        }
     }
 
     private void OnTransFail(string inError)

@@ -294,6 +294,10 @@ public class Track : MonoBehaviour
             // Instantiate sections
             foreach(KeyValuePair<string,int> pair in sectionDic)
             {
+                sectionCount += pair.Value;
+            }
+            foreach(KeyValuePair<string,int> pair in sectionDic)
+            {
                 GameObject prefab = null;
                 for (int j = 0; j < sectionPrefabs.Length; ++j)
                 {
@@ -320,9 +324,10 @@ public class Track : MonoBehaviour
                         section.SetIsActive(false);
                         mInactiveSections[0].Add(section);
 
+                        buildCount++;
                         if (HandleTrackInitProgress != null)
                         {
-                            HandleTrackInitProgress((float)i / (float)(mMapSectionNames.Length - 1));
+                            HandleTrackInitProgress((float)buildCount / (float)sectionCount);
                         }
                         yield return null;
                     }
@@ -692,7 +697,7 @@ public class Track : MonoBehaviour
                 }
             }
         }
-        if (mFinishSection.isActive)
+        if (mFinishSection != null && mFinishSection.isActive)
         {
             foreach (Collider col in mFinishSection.mColiders)
             {

@@ -300,6 +300,7 @@ public class Car : MonoBehaviour
 			mPointPSys.renderer.material	= mPointMaterials[inInt];
 		}
 		
+		CancelInvoke("FadeBoostTrail");
 		Invoke("FadeBoostTrail", 3.0f);
 	}
 	
@@ -505,7 +506,7 @@ public class Car : MonoBehaviour
 		float rollSpeed					= 30.0f;
 		
 		Vector3 boundSclae				= new Vector3(1.0f, 1.0f, 1.0f);
-		float current					= mBounceRollTransform.localScale.y;
+		float current					= mVisTransform.localScale.y;
 		float desired					= 1.0f + scaleUpSpeed * mBounce.yOffset;
 		boundSclae.y					= current + (( desired - current) * speed * Time.deltaTime);
 	

@@ -245,7 +245,8 @@ public class Section : MonoBehaviour
                 {
                     for (int j = 0; j < infos.Count; j++)
                     {
-                        if (!bools[j] && UnityEngine.Random.Range(0f, 1f) < key)
+                        // Once the objects left are only as many as the count still needs, each of them is taken
+                        if (!bools[j] && (UnityEngine.Random.Range(0f, 1f) < key || count - i >= infos.Count - j))
                         {
                             mDynamicGameObjects[infos[j].mGameObjectIndex].SetActive(true);
                             bools[j] = true;
@@ -477,7 +478,10 @@ public class Section : MonoBehaviour
         mIsActive = inIsActive;
         if (inIsActive)
         {
-            mCameraLine.gameObject.SetActive(true);
+            if (mCameraLine != null)
+            {
+                mCameraLine.gameObject.SetActive(true);
+            }
             for (int i = 0; i < mLines.Length; i++)
             {
                 mLines[i].gameObject.SetActive(true);
@@ -507,7 +511,10 @@ public class Section : MonoBehaviour
         else
         {
             mTransform.position = new Vector3(0f, -5f, 0f);
-            mCameraLine.gameObject.SetActive(false);
+            if (mCameraLine != null)
+            {
+                mCameraLine.gameObject.SetActive(false);
+            }
             for (int i = 0; i < mLines.Length; i++)
             {
                 mLines[i].gameObject.SetActive(false);

@@ -73,7 +73,7 @@ public class Clouds : MonoBehaviour
 						}
 				}
 
-				mDisTraveledFromLastCloud += Vector3.SqrMagnitude(mTransform.position - mLastPos);
+				mDisTraveledFromLastCloud += Vector3.Distance(mTransform.position, mLastPos);
 				if(mDisTraveledFromLastCloud >= mNewCloudDis)
 				{
 						mDisTraveledFromLastCloud = 0;

@@ -267,7 +267,8 @@ public class Game : MonoBehaviour
 										mMapStarStat.SetStat(stars, true);
 
 								NoDebug.Log("RunStats: AvSpeed:" + lAverageSpeedMapRun + " MapLength:" + mTrack.mapLength + " Stars:" + stars);
-								NoGameCenter.sInstance.ReportScore(mTrackTimeStat.value, "redline." + Config.sMapName.ToLower());
+								if(NoGameCenter.sInstance != null)
+										NoGameCenter.sInstance.ReportScore(mTrackTimeStat.value, "redline." + Config.sMapName.ToLower());
 			
 								float lScore = 0;
 								for(int i = 0; i < mTrackTimeStats.Length; i ++)

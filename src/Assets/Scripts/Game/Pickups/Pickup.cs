@@ -42,7 +42,9 @@ public class Pickup : MonoBehaviour {
 	
 	void OnEnable() {
 		for(int i = 0; i < mChildren.Count; i++) {
-			mChildren[i].SetActive(true);
+			if(mChildren[i] != null) {
+				mChildren[i].SetActive(true);
+			}
 		}
 		
 		if(mRotationVel != 0 && mRotationTransform != null) {

@@ -516,7 +516,8 @@ public class Player : MonoBehaviour {
 			} else {
 				mDriftState = DriftState.kStarting;
 			}
-			StartCoroutine(DriftPoints());
+			StopCoroutine("DriftPoints");
+			StartCoroutine("DriftPoints");
 			
 			if(HandleDriftStateChanged != null) HandleDriftStateChanged(mDriftState);
 			break;
