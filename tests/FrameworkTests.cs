@@ -197,7 +197,8 @@ public partial class FrameworkTests
 
 		Cam();
 		string[] hits = { "Hit1", "Hit2", "Hit3" };
-		foreach (string name in new[] { "Button", "Hit1", "Hit2", "Hit3" }) new GameObject(name).AddComponent<AudioSource>();
+		// Two sources share the name "Button": the manager still starts.
+		foreach (string name in new[] { "Button", "Button", "Hit1", "Hit2", "Hit3" }) new GameObject(name).AddComponent<AudioSource>();
 		NoSoundManager sounds = Make<NoSoundManager>(m => Set(m, "mRandomSourceDefinitions", new[] { new NoSoundManager.RandomSourceDefinition { mKey = "Hit", mAudioSourceNames = hits } }));
 		sounds.UnMute();
 		string last = null;
@@ -286,6 +287,14 @@ public partial class FrameworkTests
 		Frames(6);
 		Host.Tap("Plain");
 		Assert.Equal(22, hits);
+		// A destroyed button lets go of the camera's input events.
+		UnityEngine.Object.Destroy(button.gameObject);
+		Frames(1);
+		foreach (string e in new[] { "HandleInputPosition", "HandleInputUp" })
+		{
+			Delegate handlers = (Delegate)typeof(NoScreenSpaceCamera).GetField(e, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(cam);
+			Assert.DoesNotContain(handlers.GetInvocationList(), d => d.Target == (object)button);
+		}
 	}
 
 	[Fact]
@@ -293,6 +302,16 @@ public partial class FrameworkTests
 	{
 		Begin();
 		NoScreenSpaceCamera cam = Cam();
+		// With only a lift listener, a dragged finger is reported where it lifts.
+		Vector3 lift = Vector3.zero;
+		cam.HandleInputUp += (p, id) => lift = p;
+		Touch(100f, 100f);
+		Frames(1);
+		Touch(200f, 150f);
+		Frames(1);
+		Input.SetTouches();
+		Frames(1);
+		Assert.Equal(cam.GetWorldPosFromScreenPos(new Vector3(200f, 150f, 0f)), lift);
 		NoButton down = Btn("Down", -3f, go => go.GetComponent<NoButton>().mIsClickOnDown = true).GetComponent<NoButton>();
 		NoButton back = Btn("Back", 3f, go => go.GetComponent<NoButton>().mIsBackButton = true).GetComponent<NoButton>();
 		NoButton wide = Btn("Wide", 0f, go =>

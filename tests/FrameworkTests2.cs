@@ -225,6 +225,11 @@ public partial class FrameworkTests
 		Assert.InRange(Time.timeScale, 0.3f, 0.9f);
 		scaler.Stop();
 		Assert.True(Time.timeScale == 0.25f && !scaler.mIsRunning);
+		// Time running down to a stop still reaches the end of the scaling.
+		scaler.StartScaling(1f, 0f, 0.5f);
+		Host.Wait(0.6f);
+		Assert.True(Time.timeScale == 0f && !scaler.mIsRunning);
+		Time.timeScale = 1f;
 
 		NoAnimEventListener listener = new GameObject("Anim").AddComponent<NoAnimEventListener>();
 		string events = "";
@@ -256,7 +261,7 @@ public partial class FrameworkTests
 	public void F4_PhysicsHelpersJointsAndJsonAnimation()
 	{
 		Begin();
-		NoBuoyantSphere barrel = Make<NoBuoyantSphere>(b => { b.transform.position = new Vector3(0f, 3f, 0f); b.gameObject.AddComponent<NoBuoyantForce>(); });
+		NoBuoyantSphere barrel = Make<NoBuoyantSphere>(b => { b.transform.position = new Vector3(0f, 3f, 0f); b.gameObject.AddComponent<NoBuoyantForce>().rigidbody.mass = 300f; });
 		barrel.HandleSurfaceInfoRequest += (Vector3 p, ref float height, ref Vector3 normal) => { height = 3f; normal = Vector3.up; };
 		float pct = 0f;
 		NoBuoyantVolume volume = Make<NoBuoyantVolume>(v => v.mOnBuoyancyUpdated = (p, f, body, submerged) => pct = submerged);

@@ -95,7 +95,7 @@ public class GameTests : IDisposable
 		Host.Tap("Brake");
 		Assert.InRange(Time.timeScale, 0.25f, 0.3f);
 		Assert.Equal("Time Brake!", Text("/Hud/Messenger/Message"));
-		Host.Wait(1f);
+		Host.Wait(0.5f);
 		Assert.InRange(Time.timeScale, 0.5f, 0.99f);
 		Host.Wait(1f);
 		Assert.Equal(1f, Time.timeScale);

@@ -112,6 +112,8 @@ public class PhysicsTests
 		GameObject barrel = new GameObject("Barrel");
 		barrel.AddComponent<NoBuoyantSphere>();
 		barrel.AddComponent<NoBuoyantForce>();
+		// A barrel of 300 kg floats with a little more than half of its 0.52 m3 under water.
+		barrel.rigidbody.mass = 300f;
 		for (int i = 0; i < 300; i++)
 		{
 			Engine.Step(1f / 60f);

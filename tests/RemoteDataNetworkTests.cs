@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -80,6 +81,12 @@ public class RemoteDataNetworkTests
 				link.mTag = "coins";
 				link.mNoLoadDataName = "remote";
 				link.mIntStat = stat;
+				GameObject speed = new GameObject("RemoteSpeed");
+				NoDataStat speedLink = speed.AddComponent<NoDataStat>();
+				speedLink.mTag = "speed";
+				speedLink.mNoLoadDataName = "remote";
+				speedLink.mFloatStat = speed.AddComponent<NoStatFloat>();
+				speedLink.mFloatStat.mKey = "RemoteSpeed";
 				return go;
 			});
 			StepUntil(() => stat.value != 5 || output.ToString().Contains("NoLoadData:"));
@@ -97,9 +104,15 @@ public class RemoteDataNetworkTests
 	public void LoadedXmlSetsTheLinkedStatOnce()
 	{
 		string log;
-		NoStatInt stat = Fetch(200, "<data><coins>42</coins></data>", out log);
+		// The XML's numbers read the same on a device whose locale writes a decimal comma.
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		NoStatInt stat;
+		try { stat = Fetch(200, "<data><coins>42</coins><speed>1.5</speed></data>", out log); }
+		finally { CultureInfo.CurrentCulture = culture; }
 		Assert.Equal(42, stat.value);
 		Assert.Equal(42, PlayerPrefs.GetInt("RemoteCoins"));
+		Assert.Equal(1.5f, PlayerPrefs.GetFloat("RemoteSpeed"));
 		Assert.Equal(1, PlayerPrefs.GetInt(kRunOnceKey));
 	}
 

@@ -65,6 +65,7 @@ public class NoTimeScaler : MonoBehaviour
     {
         mIsRunning = true;
         mTime = 0.0f;
+        StopCoroutine( "UpdateTime" );
         StartCoroutine( "UpdateTime" );
     }
 
@@ -83,7 +84,7 @@ public class NoTimeScaler : MonoBehaviour
     {
         while( mIsRunning )
         {
-            mTime += Time.deltaTime;
+            mTime += Time.unscaledDeltaTime;
 
             if( mTime >= mDuration )
             {

@@ -50,7 +50,10 @@ public static class FlurryAndroid
 		Debug.Log("Flurry: logEvent: " + logged);
 	}
 
-	public static void endTimedEvent(string eventName)
+	public static void endTimedEvent(string eventName) { endTimedEvent(eventName, null); }
+
+	// Parameters given at the end replace those the event was logged with.
+	public static void endTimedEvent(string eventName, Dictionary<string, string> parameters)
 	{
 		for (int i = sLoggedEvents.Count - 1; i >= 0; i--)
 		{
@@ -58,6 +61,7 @@ public static class FlurryAndroid
 			if (logged.name == eventName && logged.isTimed && !logged.isEnded)
 			{
 				logged.isEnded = true;
+				if (parameters != null) logged.parameters = new Dictionary<string, string>(parameters);
 				Debug.Log("Flurry: endTimedEvent: " + logged);
 				return;
 			}

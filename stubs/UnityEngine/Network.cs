@@ -87,7 +87,7 @@ namespace UnityEngine
 	}
 
 	// An HTTP GET; a coroutine that yields it resumes when the answer or the error has arrived.
-	public sealed class WWW : CustomYieldInstruction
+	public sealed class WWW : CustomYieldInstruction, System.IDisposable
 	{
 		static readonly HttpClient sHttp = new HttpClient();
 		readonly Task<HttpResponseMessage> mRequest;
@@ -106,6 +106,8 @@ namespace UnityEngine
 		public override bool keepWaiting { get { return !isDone; } }
 		public string text { get { Read(); return mText; } }
 		public string error { get { Read(); return mError; } }
+
+		public void Dispose() { if (mRequest.IsCompletedSuccessfully) mRequest.Result.Dispose(); }
 
 		void Read()
 		{

@@ -4,6 +4,7 @@ namespace UnityEngine
 	public static class Time
 	{
 		public static float deltaTime;
+		public static float unscaledDeltaTime;
 		public static float time;
 		public static float fixedDeltaTime = 0.02f;
 		public static float maximumDeltaTime = 0.3333333f;
@@ -20,13 +21,14 @@ namespace UnityEngine
 		internal static void BeginFrame(float realDeltaTime)
 		{
 			frameCount++;
+			unscaledDeltaTime = realDeltaTime;
 			deltaTime = Mathf.Min(realDeltaTime, maximumDeltaTime) * sTimeScale;
 			time += deltaTime;
 		}
 
 		internal static void Reset()
 		{
-			deltaTime = time = 0f;
+			deltaTime = unscaledDeltaTime = time = 0f;
 			fixedDeltaTime = 0.02f;
 			sTimeScale = 1f;
 			frameCount = 0;

@@ -54,7 +54,7 @@ public class NoBuoyantSphere : MonoBehaviour
         if (_submergedHeight <= 0.0f)
         {
             _velocityMag = Vector3.Magnitude(mTransform.position - mLastPos);
-            _dragMag = 0.5f * kAIR_DENSITY * (_velocityMag * _velocityMag) * kAIR_DENSITY * (mRadius * mRadius * Mathf.PI);
+            _dragMag = 0.5f * kAIR_DENSITY * (_velocityMag * _velocityMag) * kSPHERE_DRAG_COEFFICIENT * (mRadius * mRadius * Mathf.PI);
             Vector3 _dragDir = -Vector3.Normalize(mTransform.position - mLastPos);
             _forces += _dragMag * _dragDir;
             mLastPos = mTransform.position;
@@ -63,7 +63,7 @@ public class NoBuoyantSphere : MonoBehaviour
         }
 
         float _spherecap = Mathf.PI * _submergedHeight * _submergedHeight * (3 * mRadius - _submergedHeight) * 0.333333f;
-        _buoyantForce = _spherecap * -kWATER_DENSITY * Physics.gravity.y * Time.fixedDeltaTime;
+        _buoyantForce = _spherecap * -kWATER_DENSITY * Physics.gravity.y;
         
         if(_isSurfaceInfoRequestAvailable)
         {

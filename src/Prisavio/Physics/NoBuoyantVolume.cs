@@ -150,6 +150,10 @@ public class NoBuoyantVolume : MonoBehaviour
             {
                 mBuoyancyForce.z = kWATER_DENSITY * Physics.gravity.y * mVolumeSubmerged * ((mDepthLeft - mDepthRight) / mRadius);
             }
+            else
+            {
+                mBuoyancyForce.z = 0.0f;
+            }
 
             if (mOnBuoyancyUpdated != null)
             {

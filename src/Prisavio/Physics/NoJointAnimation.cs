@@ -158,7 +158,7 @@ public class NoJointAnimation : MonoBehaviour
 
     public List<NoJointAnimationKey> LoadKeys(TextAsset inAnimationFile)
     {
-        List<NoJointAnimationKey> _keys = new List<NoJointAnimationKey>();
+        List<NoJointAnimationKey> _keys;
 
         string _json = inAnimationFile.text;
         Hashtable _HT = NoJSON.JSONDecode(_json) as Hashtable;
@@ -167,7 +167,7 @@ public class NoJointAnimation : MonoBehaviour
         string _tempKeyName = string.Empty;
 
         NoJointAnimationKey _key;
-        mKeys = new List<NoJointAnimationKey>();
+        _keys = new List<NoJointAnimationKey>();
 
         for(int i = 0; i < _keyCount; i++)
         {

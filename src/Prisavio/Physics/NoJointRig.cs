@@ -21,7 +21,7 @@ public class NoJointRig : MonoBehaviour
     {
         if (mRigGameObject != null)
         {
-            Destroy(mRigGameObject);
+            DestroyImmediate(mRigGameObject);
             RigCheck();
         }
         

@@ -24,10 +24,11 @@ public class NoNetworkServer : MonoBehaviour
 			return;
 		}
 		
-		Network.InitializeServer( 	inConnections, inPortNumber, 
-									!Network.HavePublicAddress() );
-	    
-		GetComponent< NoNetwork >().FireServerStarted();
+		if ( Network.InitializeServer( 	inConnections, inPortNumber, 
+									!Network.HavePublicAddress() ) == NetworkConnectionError.NoError )
+		{
+			GetComponent< NoNetwork >().FireServerStarted();
+		}
 	}
 	
     void OnServerInitialized() 

@@ -35,6 +35,10 @@ public class NoStats : MonoBehaviour
 		
 		for ( int i = 0; i < objs.Length; i++ )
 		{
+			if ( !( objs[ i ] is GameObject ) )
+			{
+				continue;
+			}
 			obj = Instantiate( objs[ i ] ) as GameObject;
 			obj.transform.parent = transform;
 			

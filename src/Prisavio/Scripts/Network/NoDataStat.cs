@@ -13,6 +13,8 @@ public class NoDataStat : MonoBehaviour
 	public NoStatFloat mFloatStat;
 	public NoStatString mStringStat;
 	
+	private NoLoadData mLoader;
+	
 	void Awake()
 	{
 		NoLoadData[] loaders = FindObjectsOfType( typeof( NoLoadData ) ) as NoLoadData[];
@@ -23,10 +25,19 @@ public class NoDataStat : MonoBehaviour
 			if ( loaders[ i ].mName == mNoLoadDataName )
 			{
 				loaders[ i ].HandleDataLoaded += OnDataLoaded;
+				mLoader = loaders[ i ];
 				return;
 			}
 		}
 		
+	}
+	
+	void OnDestroy()
+	{
+		if ( mLoader != null )
+		{
+			mLoader.HandleDataLoaded -= OnDataLoaded;
+		}
 	}
 	
 	void OnDataLoaded( XmlDocument inXML )
@@ -49,7 +60,7 @@ public class NoDataStat : MonoBehaviour
 		{
 			if ( NoXML.IsTagInXML( mTag, inXML ) )
 			{
-				mFloatStat.SetStat( float.Parse( NoXML.GetXmlNodeString( mTag, inXML ) ), true );
+				mFloatStat.SetStat( float.Parse( NoXML.GetXmlNodeString( mTag, inXML ), System.Globalization.CultureInfo.InvariantCulture ), true );
 			}
 		}
 		else if ( mStringStat != null )

@@ -90,6 +90,7 @@ public class NoLoadData : MonoBehaviour
 				Debug.LogWarning( "NoLoadData: failed to load a propper xml" );
 			}
 		}
+		request.Dispose();
 	}
 	
 	public string GetRawData()

@@ -327,20 +327,20 @@ public class NoScreenSpaceCamera : MonoBehaviour
 				}
 			}
 			
-			if( HandleInputPosition != null )
+			for( int i = 0; i < Input.touchCount; i++ )
 			{
-				for( int i = 0; i < Input.touchCount; i++ )
+				touch = Input.GetTouch( i );
+				if( HandleInputPosition != null )
 				{
-					touch = Input.GetTouch( i );
 					HandleInputPosition.Invoke( GetWorldPosFromScreenPos( touch.position ), touch.fingerId );
-					
-					for( int j = 0; j < mLastTouchIds.Count; j++ )
+				}
+				
+				for( int j = 0; j < mLastTouchIds.Count; j++ )
+				{
+					if( mLastTouchIds[j] == touch.fingerId )
 					{
-						if( mLastTouchIds[j] == touch.fingerId )
-						{
-							mLastTouchPositions[j] = touch.position;
-							break;
-						}
+						mLastTouchPositions[j] = touch.position;
+						break;
 					}
 				}
 			}

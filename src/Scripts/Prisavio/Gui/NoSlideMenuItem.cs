@@ -98,7 +98,7 @@ public class NoSlideMenuItem : MonoBehaviour
 
     void Slide()
     {
-        mTime += Time.deltaTime;
+        mTime += 0.033f;
         float l = Mathfx.Hermite(0.0f, 1.0f, mTime / mTransitionTime);
         l = Mathf.Clamp(l, 0.0f, 1.0f);
         mCurrentPos = mLastPos + (mGoalPos - mLastPos) * l;

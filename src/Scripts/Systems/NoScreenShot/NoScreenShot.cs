@@ -13,7 +13,7 @@ public class NoScreenShot : MonoBehaviour {
 		DontDestroyOnLoad(gameObject);
 
 		if(Application.isEditor){
-			NoKey.AddEvent(KeyCode.S, NoKey.Type.kDown, OnKey);
+			NoKey.AddEvent(mKey, NoKey.Type.kDown, OnKey);
 		}
 
 	}
@@ -30,7 +30,7 @@ public class NoScreenShot : MonoBehaviour {
 	void OnLevelWasLoaded(){
 		
 		if(Application.isEditor){
-			NoKey.AddEvent(KeyCode.S, NoKey.Type.kDown, OnKey);
+			NoKey.AddEvent(mKey, NoKey.Type.kDown, OnKey);
 		}
 		
 	}

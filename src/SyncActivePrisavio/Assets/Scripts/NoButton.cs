@@ -273,6 +273,13 @@ public class NoButton : MonoBehaviour
     {
       NoKey.RemoveEvent( KeyCode.Escape, NoKey.Type.kDown, OnKey );
     }
+    
+    if(NoScreenSpaceCamera.sInstance != null)
+    {
+      NoScreenSpaceCamera.sInstance.HandleInputPosition -= OnNoScreenSpaceInputPosition;
+      NoScreenSpaceCamera.sInstance.HandleInputDown -= OnNoScreenSpaceInputUpDown;
+      NoScreenSpaceCamera.sInstance.HandleInputUp -= OnNoScreenSpaceInputUpDown;
+    }
   }
   
   private void OnDrawGizmos()

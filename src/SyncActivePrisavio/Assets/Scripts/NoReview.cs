@@ -56,10 +56,6 @@ public class NoReview : MonoBehaviour
     if(mLaunchCountStat.value >= mApplicationLaunchCount && sIsFirstStart == true && mIsReviewedStat.value == false)
     {
       Show();
-      if(HandleShowReview != null)
-      {
-        HandleShowReview();
-      }
     }
     
     sIsFirstStart = false;

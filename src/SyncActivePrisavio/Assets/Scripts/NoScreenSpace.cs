@@ -35,7 +35,7 @@ public class NoScreenSpace : MonoBehaviour
     mTransform = transform;
     //automatically find the camera
     NoScreenSpaceCamera cam = FindObjectOfType(typeof(NoScreenSpaceCamera)) as NoScreenSpaceCamera;
-    if(cam != null)
+    if(cam != null && mCamera == null)
     {
       mCamera = cam;
     }

@@ -27,7 +27,7 @@ public class NoMetrics : MonoBehaviour
 	public static void EndTimedEvent(string eventName, Dictionary<string, string> parameters)
 	{
 		Debug.Log("NoMetric:EndTimed:" + eventName);
-		FlurryAndroid.endTimedEvent(eventName);
+		FlurryAndroid.endTimedEvent(eventName, parameters);
 	}
 	
 	public static string GetStringValueRange(int inValue, int inDistance)

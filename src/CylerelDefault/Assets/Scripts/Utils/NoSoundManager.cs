@@ -41,7 +41,7 @@ public class NoSoundManager : MonoBehaviour
 		for(int a = 0;a<audioSources.Length;a++){mAudioSources.Add(audioSources[a]);}
 		
 		mAudioSourceIndexes = new Dictionary<string,int>();
-		for(int c = 0;c<mAudioSources.Count;c++){mAudioSourceIndexes.Add(mAudioSources[c].name,c);}
+		for(int c = 0;c<mAudioSources.Count;c++){mAudioSourceIndexes[mAudioSources[c].name] = c;}
 		
 		mTransforms = new Transform[mAudioSources.Count];
 		for(int c = 0;c<mAudioSources.Count;c++){mTransforms[c]=mAudioSources[c].transform;}			
@@ -54,7 +54,7 @@ public class NoSoundManager : MonoBehaviour
 	
 	public void AddAudioSource(AudioSource inSource){
 		mAudioSources.Add(inSource);
-		mAudioSourceIndexes.Add(inSource.name,mAudioSources.Count-1);
+		mAudioSourceIndexes[inSource.name] = mAudioSources.Count-1;
 		Array.Resize(ref mTransforms, mAudioSources.Count);
 		mTransforms[mAudioSources.Count-1] = inSource.transform;
 	}
@@ -188,12 +188,14 @@ public class NoSoundManager : MonoBehaviour
 	}
 
 	public void Stop(string inAudioSourceName){
+		if(!mAudioSourceIndexes.ContainsKey(inAudioSourceName)){return;}
 		int audioIndex = mAudioSourceIndexes[inAudioSourceName];
 		AudioSource audioSource = mAudioSources[audioIndex];
 		if(audioSource.isPlaying){audioSource.Stop();}		
 	}
 	
 	public void Pitch(string inAudioSourceName, float inPitch){
+		if(!mAudioSourceIndexes.ContainsKey(inAudioSourceName)){return;}
 		int audioIndex = mAudioSourceIndexes[inAudioSourceName];
 		AudioSource audioSource = mAudioSources[audioIndex];
 		audioSource.pitch = inPitch;
