@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Threading.Tasks;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -131,7 +131,9 @@ public class WorldTests
 		barrel.mProbability = 0f;
 		oil.SetIsActive(false);
 		Assert.Null(UnityEngine.Object.FindObjectOfType(typeof(OilBarrel)));
-		Assert.True(Task.Run(() => oil.SetIsActive(true)).Wait(5000));
+		Thread fill = new Thread(() => oil.SetIsActive(true)) { IsBackground = true };
+		fill.Start();
+		Assert.True(fill.Join(5000));
 		Assert.NotNull(UnityEngine.Object.FindObjectOfType(typeof(OilBarrel)));
 	}
 
