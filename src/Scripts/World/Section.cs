@@ -127,7 +127,7 @@ public class Section : MonoBehaviour
 
         //  create the dynamic objects
         mDynamicGameObjects = new List<GameObject>();
-        GameObject efab = null;
+        GameObject dynamicObject = null;
         Transform trans = mTransform.FindChild("WorldObjects");
         Transform ctrans = null;
         foreach (WorldObjectInfo info in mWorldObjectInfos)
@@ -135,12 +135,12 @@ public class Section : MonoBehaviour
             if (info.mType == WorldObject.Type.kDynamic)
             {
                 ctrans = trans.GetChild(info.mChildIndex);
-                efab = Instantiate(Resources.Load("World/Dynamic/" + info.mName)) as GameObject;
-                efab.SetActive(false);
-                efab.transform.parent = ctrans;
-                efab.transform.position = ctrans.position;
-                efab.transform.rotation = ctrans.rotation;
-                mDynamicGameObjects.Add(efab);
+                dynamicObject = Instantiate(Resources.Load("World/Dynamic/" + info.mName)) as GameObject;
+                dynamicObject.SetActive(false);
+                dynamicObject.transform.parent = ctrans;
+                dynamicObject.transform.position = ctrans.position;
+                dynamicObject.transform.rotation = ctrans.rotation;
+                mDynamicGameObjects.Add(dynamicObject);
                 info.mGameObjectIndex = mDynamicGameObjects.Count - 1;
             }
         }
