@@ -265,12 +265,12 @@ public class Section : MonoBehaviour
 
     private void ActivateDynamicMaxObjects()
     {
-        List<int> mins = new List<int>();
+        List<int> maximumGroups = new List<int>();
         foreach (WorldObjectInfo info in mWorldObjectInfos)
         {
             if (info.mType == WorldObject.Type.kDynamic && info.mIsMaximum && info.mIsMaximumKey)
             {
-                mins.Add(info.mMaximumGroup);
+                maximumGroups.Add(info.mMaximumGroup);
             }
         }
 
@@ -280,11 +280,11 @@ public class Section : MonoBehaviour
         float key = 1f;
         int count = 0;
 
-        foreach (int min in mins)
+        foreach (int maximumGroup in maximumGroups)
         {
             foreach (WorldObjectInfo info in mWorldObjectInfos)
             {
-                if (info.mType == WorldObject.Type.kDynamic && info.mIsMaximum && info.mMaximumGroup == min)
+                if (info.mType == WorldObject.Type.kDynamic && info.mIsMaximum && info.mMaximumGroup == maximumGroup)
                 {
                     infos.Add(info);
                     bools.Add(false);
