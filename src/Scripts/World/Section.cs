@@ -216,9 +216,9 @@ public class Section : MonoBehaviour
         }
 
         List<WorldObjectInfo> infos = new List<WorldObjectInfo>();
-        List<bool> bools = new List<bool>();
+        List<bool> isTaken = new List<bool>();
         bool isKey = false;
-        float key = 1f;
+        float probability = 1f;
         int count = 0;
 
         foreach (int min in mins)
@@ -228,11 +228,11 @@ public class Section : MonoBehaviour
                 if (info.mType == WorldObject.Type.kDynamic && info.mIsMinimum && info.mMinimumGroup == min)
                 {
                     infos.Add(info);
-                    bools.Add(false);
+                    isTaken.Add(false);
                     if (info.mIsMinimumKey)
                     {
                         isKey = true;
-                        key = info.mProbability;
+                        probability = info.mProbability;
                         count = info.mMinimumCount;
                     }
                 }
@@ -246,10 +246,10 @@ public class Section : MonoBehaviour
                     for (int j = 0; j < infos.Count; j++)
                     {
                         // Once the objects left are only as many as the count still needs, each of them is taken
-                        if (!bools[j] && (UnityEngine.Random.Range(0f, 1f) < key || count - i >= infos.Count - j))
+                        if (!isTaken[j] && (UnityEngine.Random.Range(0f, 1f) < probability || count - i >= infos.Count - j))
                         {
                             mDynamicGameObjects[infos[j].mGameObjectIndex].SetActive(true);
-                            bools[j] = true;
+                            isTaken[j] = true;
                             ++i;
                         }
                     }
@@ -259,7 +259,7 @@ public class Section : MonoBehaviour
             count = 0;
             isKey = false;
             infos.Clear();
-            bools.Clear();
+            isTaken.Clear();
         }
     }
 
@@ -275,9 +275,9 @@ public class Section : MonoBehaviour
         }
 
         List<WorldObjectInfo> infos = new List<WorldObjectInfo>();
-        List<bool> bools = new List<bool>();
+        List<bool> isTaken = new List<bool>();
         bool isKey = false;
-        float key = 1f;
+        float probability = 1f;
         int count = 0;
 
         foreach (int maximumGroup in maximumGroups)
@@ -287,11 +287,11 @@ public class Section : MonoBehaviour
                 if (info.mType == WorldObject.Type.kDynamic && info.mIsMaximum && info.mMaximumGroup == maximumGroup)
                 {
                     infos.Add(info);
-                    bools.Add(false);
+                    isTaken.Add(false);
                     if (info.mIsMaximumKey)
                     {
                         isKey = true;
-                        key = info.mProbability;
+                        probability = info.mProbability;
                         count = info.mMaximumCount;
                     }
                 }
@@ -302,10 +302,10 @@ public class Section : MonoBehaviour
                 int i = 0;
                 for (int j = 0; j < infos.Count; j++)
                 {
-                    if (!bools[j] && UnityEngine.Random.Range(0f, 1f) < key)
+                    if (!isTaken[j] && UnityEngine.Random.Range(0f, 1f) < probability)
                     {
                         mDynamicGameObjects[infos[j].mGameObjectIndex].SetActive(true);
-                        bools[j] = true;
+                        isTaken[j] = true;
                         ++i;
                         if (i >= count)
                         {
@@ -318,7 +318,7 @@ public class Section : MonoBehaviour
             count = 0;
             isKey = false;
             infos.Clear();
-            bools.Clear();
+            isTaken.Clear();
         }
     }
 
