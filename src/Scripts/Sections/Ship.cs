@@ -78,7 +78,7 @@ public class Ship : MonoBehaviour {
 
 			mShipTransform.localPosition = Vector3.zero;
 
-			mShipTransform.Translate(-2f + (float)mLane, 0f, 0f, Space.Self);
+			mShipTransform.Translate(-2f + mLane, 0f, 0f, Space.Self);
 		}
 	}
 
