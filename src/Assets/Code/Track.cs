@@ -685,7 +685,7 @@ public class Track : MonoBehaviour
 
     public Section GetSectionFromCollider(Collider inCol)
     {
-        bool flag;
+        bool isFound;
 
         if(mStartSection.isActive)
         {
@@ -710,17 +710,17 @@ public class Track : MonoBehaviour
 
         for (int i = 0; i < mActiveSections.Count; ++i)
         {
-            flag = false;
+            isFound = false;
             foreach (Collider col in mActiveSections[i].mColiders)
             {
                 if (col == inCol)
                 {
-                    flag = true;
+                    isFound = true;
                     break;
                 }
             }
 
-            if (flag == true)
+            if (isFound)
             {
                 return mActiveSections[i];
             }
