@@ -681,15 +681,15 @@ public class Player : MonoBehaviour {
 		int[] index = new int[lines.Length - 1];
 		bool[] check = new bool[lines.Length - 1];
 		
-		int eyeNdex = 0;
+		int otherIndex = 0;
 		
 		if(Config.sIsSound) NoSoundManager.sInstance.Play("Turn");
 		
 		for(int i = 0; i < lines.Length; i++) {
 			if(mLinePoint.mLine != lines[i]) {
-				pnts[eyeNdex] = NoLine.GetClosestPoint(lines[i], mTransform.position, out overage[eyeNdex]);
-				index[eyeNdex] = i;
-				eyeNdex++;
+				pnts[otherIndex] = NoLine.GetClosestPoint(lines[i], mTransform.position, out overage[otherIndex]);
+				index[otherIndex] = i;
+				otherIndex++;
 			}
 		}
 		
