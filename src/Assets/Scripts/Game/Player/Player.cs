@@ -260,11 +260,11 @@ public class Player : MonoBehaviour {
 		mCar = Instantiate(Resources.Load("Cars/" + Config.sCarPrefabName)) as GameObject;
 		mCar.transform.position = transform.position;
 		
-		mLinePoint = gameObject.AddComponent<NoLinePoint>() as NoLinePoint;
+		mLinePoint = gameObject.AddComponent<NoLinePoint>();
 		mLinePoint.mIsOrientToLine = true;
 		mLinePoint.mIsOrientSmoothed = true;
 		
-		mLinePointMover = gameObject.AddComponent<NoLinePointMover>() as NoLinePointMover;
+		mLinePointMover = gameObject.AddComponent<NoLinePointMover>();
 		mLinePointMover.mLinePoint = mLinePoint;
 		mLinePointMover.mRepeat = NoLinePointMover.Repeat.kStop;
 		
