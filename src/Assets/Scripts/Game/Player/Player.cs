@@ -356,8 +356,8 @@ public class Player : MonoBehaviour {
 	void MoveLinePointToCar() {
 		int index = 0;
 		
+		float distance = 9999999;
 		float closestDistance = 9999999;
-		float closestDistance2 = 9999999;
 		
 		float[] overage = new float[mSection.mLines.Length];
 		NoLine[] lines = mSection.mLines;
@@ -368,9 +368,9 @@ public class Player : MonoBehaviour {
 		}
 		
 		for(int i = 0; i < lines.Length; i++) {
-			closestDistance = (mCarTransform.position - pnts[i]).sqrMagnitude;
-			if(closestDistance < closestDistance2) {
-				closestDistance2 = closestDistance;
+			distance = (mCarTransform.position - pnts[i]).sqrMagnitude;
+			if(distance < closestDistance) {
+				closestDistance = distance;
 				index = i;
 			}
 		}
@@ -614,7 +614,7 @@ public class Player : MonoBehaviour {
 		
 		int index = 0;
 		float closestDistance = 0;
-		float closestDistance2 = 0;
+		float distance = 0;
 		
 		NoLine[] lines = mSection.mLines;
 		
@@ -622,10 +622,10 @@ public class Player : MonoBehaviour {
 			closestDistance = (lines[0].firstPoint - mTransform.position).sqrMagnitude;
 			
 			for(int i = 1; i < lines.Length; i++) {
-				closestDistance2 = (lines[i].firstPoint - mTransform.position).sqrMagnitude;
+				distance = (lines[i].firstPoint - mTransform.position).sqrMagnitude;
 				
-				if(closestDistance2 < closestDistance) {
-					closestDistance = closestDistance2;
+				if(distance < closestDistance) {
+					closestDistance = distance;
 					index = i;
 				}
 			}
