@@ -301,7 +301,7 @@ public class Car : MonoBehaviour
 		}
 		
 		CancelInvoke("FadeBoostTrail");
-		Invoke("FadeBoostTrail", 3.0f);
+		Invoke("FadeBoostTrail", kTrailFadeTime);
 	}
 	
 	private void OnTurnRight()
