@@ -8,7 +8,7 @@ public class tk2dSpriteCollectionData : MonoBehaviour
 
 public abstract class tk2dBaseSprite : MonoBehaviour
 {
-	public Color color = new Color(1, 1, 1, 1);
+	public Color color = Color.white;
 	public tk2dSpriteCollectionData Collection;
 }
 

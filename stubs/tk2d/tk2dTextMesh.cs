@@ -4,11 +4,11 @@ using UnityEngine;
 public class tk2dTextMesh : MonoBehaviour
 {
 	string mText = string.Empty;
-	Color mColor = new Color(1, 1, 1, 1);
+	Color mColor = Color.white;
 
 	// What the mesh shows: text and color as of the last Commit.
 	public string committedText { get; private set; } = string.Empty;
-	public Color committedColor { get; private set; } = new Color(1, 1, 1, 1);
+	public Color committedColor { get; private set; } = Color.white;
 
 	public string text { get { return mText; } set { mText = value ?? string.Empty; } }
 	public Color color { get { return mColor; } set { mColor = value; } }

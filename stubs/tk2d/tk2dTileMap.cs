@@ -24,7 +24,7 @@ namespace tk2dRuntime.TileMap
 
 public class tk2dTileMapData
 {
-	public Vector3 tileSize = new Vector3(1, 1, 1);
+	public Vector3 tileSize = Vector3.one;
 	public Vector3 tileOrigin;
 	// Indexed by tile (sprite) id.
 	public tk2dRuntime.TileMap.TileInfo[] tileInfo;
@@ -70,7 +70,7 @@ public class tk2dTileMap : MonoBehaviour
 	// World position of the tile's corner.
 	public Vector3 GetTilePosition(int tileX, int tileY)
 	{
-		Vector3 size = data != null ? data.tileSize : new Vector3(1, 1, 1);
+		Vector3 size = data != null ? data.tileSize : Vector3.one;
 		Vector3 origin = data != null ? data.tileOrigin : Vector3.zero;
 		Vector3 local = new Vector3(tileX * size.x + origin.x, tileY * size.y + origin.y, 0);
 		return transform.TransformPoint(local);
