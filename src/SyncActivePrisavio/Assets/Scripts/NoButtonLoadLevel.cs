@@ -10,7 +10,7 @@ public class NoButtonLoadLevel : MonoBehaviour
   
   void Awake()
   {
-    NoButton button = (NoButton)GetComponent(typeof(NoButton)) as NoButton;
+    NoButton button = GetComponent(typeof(NoButton)) as NoButton;
     button.HandleButtonTriggered +=OnButton;
     
     if(mDebugKey == KeyCode.None){return;}

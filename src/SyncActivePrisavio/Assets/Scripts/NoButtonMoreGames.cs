@@ -5,7 +5,7 @@ public class NoButtonMoreGames : MonoBehaviour
 {
   void Start () 
   {
-    NoButton button = (NoButton)GetComponent(typeof(NoButton)) as NoButton;
+    NoButton button = GetComponent(typeof(NoButton)) as NoButton;
     button.HandleButtonTriggered +=OnButton;
   }
   

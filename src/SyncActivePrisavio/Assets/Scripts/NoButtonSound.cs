@@ -7,7 +7,7 @@ public class NoButtonSound : MonoBehaviour
   
   void Awake () 
   {
-    NoButton button = (NoButton)GetComponent(typeof(NoButton)) as NoButton;
+    NoButton button = GetComponent(typeof(NoButton)) as NoButton;
     button.HandleButtonTriggered += OnButton;
   }
   

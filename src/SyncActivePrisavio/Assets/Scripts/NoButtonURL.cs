@@ -14,7 +14,7 @@ public class NoButtonURL : MonoBehaviour
   
   void Awake () 
   {
-    NoButton script = (NoButton)GetComponent(typeof(NoButton)) as NoButton;
+    NoButton script = GetComponent(typeof(NoButton)) as NoButton;
     script.HandleButtonTriggered += OnButtonTriggered;
   }
   
