@@ -40,22 +40,22 @@ public class NoTime{
 		NoTime time = new NoTime(0,0,0,0,0,0); 
 		
 		time.mHours        = (int)((inSeconds        / 3600)); 
-		inSeconds         -= (int)((time.mHours   * 3600)); 
+		inSeconds         -= (time.mHours   * 3600); 
 		
 		time.mMinutes      = (int)((inSeconds        / 60));
-		inSeconds         -= (int)((time.mMinutes * 60));
+		inSeconds         -= (time.mMinutes * 60);
 		
 		time.mSeconds      = (int)((inSeconds      ));
-		inSeconds         -= (int)((time.mSeconds)); 
+		inSeconds         -= time.mSeconds; 
 		
 		time.mTenths       = (int)((inSeconds      / 0.1f));
-		inSeconds         -= (float)((time.mTenths * 0.1f));
+		inSeconds         -= (time.mTenths * 0.1f);
 		
 		time.mHundreths    = (int)((inSeconds      / 0.01f));
-		inSeconds         -= (float)((time.mHundreths * 0.01f));
+		inSeconds         -= (time.mHundreths * 0.01f);
 		
 		time.mThousanths   = (int)((inSeconds      / 0.001f));
-		inSeconds         -= (float)((time.mHundreths * 0.001f));
+		inSeconds         -= (time.mHundreths * 0.001f);
 		
 		return time;
 
