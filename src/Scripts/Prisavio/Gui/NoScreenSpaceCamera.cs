@@ -193,9 +193,9 @@ public class NoScreenSpaceCamera : MonoBehaviour
 	
 	public Vector3 GetWorldPos( Vector3 inPos )
 	{
-		float x = inPos.z;
+		float z = inPos.z;
 		inPos = mCamera.ViewportToWorldPoint( inPos );
-		inPos.z = x;
+		inPos.z = z;
 		return inPos;
 	}
 	
