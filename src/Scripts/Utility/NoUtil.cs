@@ -64,13 +64,13 @@ public class NoUtil {
 
 	public static string GetComaSeperatedValue(string inString){
 		
-		int maxImageSize = 0;
+		int digitCount = 0;
 
 		for (int i=inString.Length-1; i>=1; i--) {
 			
-			maxImageSize++;
+			digitCount++;
 
-			if( maxImageSize % 3 == 0 ){
+			if( digitCount % 3 == 0 ){
 				
 				inString = inString.Insert(i ,"," );
 				
