@@ -210,11 +210,11 @@ public class NoUtil {
             inForward = RotateVector(-10 , inForward , inRight);
         
         // calculate our right based on our input forward and current ground normal
-        Vector3 m_Right = Vector3.Cross(inGroundUp , inForward);
+        Vector3 right = Vector3.Cross(inGroundUp , inForward);
 
         // calculate our forward from our right and up (we are assuming up is given)
         // this will ensure now both forward and right are both on the plane of the ground
-        inForward = Vector3.Cross(m_Right , inGroundUp);
+        inForward = Vector3.Cross(right , inGroundUp);
         
         return Quaternion.LookRotation(inForward , inGroundUp);
         
