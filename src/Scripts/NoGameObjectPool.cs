@@ -108,8 +108,6 @@ public class NoGameObjectPool : MonoBehaviour
     */
     public GameObject GetGameObject()
     {
-        GameObject goe = null;
-        
         for( int i = 0 ; i < mGameObjects.Length ; i++ )
         {
             if( false == mGameObjects[i].activeInHierarchy )
@@ -118,7 +116,7 @@ public class NoGameObjectPool : MonoBehaviour
             }
         }
 
-        return ( goe );
+        return null;
     }
     
 }
