@@ -419,7 +419,7 @@ public class NoButton : MonoBehaviour
   
   private void Trigger()
   {
-    if(mIsButtonTriggered == true || mIsInputOver == false)
+    if(mIsButtonTriggered || mIsInputOver == false)
       {return;}
     
     if(mGameObject.activeInHierarchy == false || mMode != DisplayMode.kOn)

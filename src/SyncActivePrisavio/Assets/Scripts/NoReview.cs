@@ -44,7 +44,7 @@ public class NoReview : MonoBehaviour
     
     GetComponent<NoScreenSpace>().SetPos(mPos);
     
-    if(sIsFirstStart == true)
+    if(sIsFirstStart)
     {
       mLaunchCountStat.SetStat(mLaunchCountStat.value + 1);
     }
@@ -53,7 +53,7 @@ public class NoReview : MonoBehaviour
     Hide(false);
     
     //display, if launch count and not yet reviewed
-    if(mLaunchCountStat.value >= mApplicationLaunchCount && sIsFirstStart == true && mIsReviewedStat.value == false)
+    if(mLaunchCountStat.value >= mApplicationLaunchCount && sIsFirstStart && mIsReviewedStat.value == false)
     {
       Show();
     }
