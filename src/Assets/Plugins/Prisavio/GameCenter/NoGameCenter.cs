@@ -115,22 +115,22 @@ public class NoGameCenter : MonoBehaviour
 		HandleAchievementReportFailed(inString);
 	}
 	
-	void OnAchievementReportSuccededAndroid(string inString1, bool inString2)
+	void OnAchievementReportSuccededAndroid(string inAchievementId, bool inIsNewlyUnlocked)
 	{
 		if (mIsDebug)
 		{
-			NoDebug.Log("NoGameCenter: OnAchievementReportSuccededAndroid: " + inString1 + " : " + inString2);
+			NoDebug.Log("NoGameCenter: OnAchievementReportSuccededAndroid: " + inAchievementId + " : " + inIsNewlyUnlocked);
 		}
-		HandleAchievementReportSucceeded(inString1);	
+		HandleAchievementReportSucceeded(inAchievementId);	
 	}
 	
-	void OnAchievementReportFailedAndroid(string inString1, string inString2)
+	void OnAchievementReportFailedAndroid(string inAchievementId, string inError)
 	{
 		if (mIsDebug)
 		{
-			NoDebug.Log("NoGameCenter: OnAchievementReportFailedAndroid: " + inString1 + " : " + inString2);
+			NoDebug.Log("NoGameCenter: OnAchievementReportFailedAndroid: " + inAchievementId + " : " + inError);
 		}
-		HandleAchievementReportFailed(inString1);	
+		HandleAchievementReportFailed(inAchievementId);	
 	}
 	
 	void OnApplicationPause(bool inIsPaused)
@@ -155,11 +155,11 @@ public class NoGameCenter : MonoBehaviour
 		}
 	}
 	
-	void OnScoreSubmitFailedAndroid(string inString1, string inString2)
+	void OnScoreSubmitFailedAndroid(string inLeaderboardId, string inError)
 	{
 		if (mIsDebug)
 		{
-			Debug.Log("NoGameCenter: OnScoreSubmitFailedAndroid: " + inString1);
+			Debug.Log("NoGameCenter: OnScoreSubmitFailedAndroid: " + inLeaderboardId);
 		}
 	}
 	
