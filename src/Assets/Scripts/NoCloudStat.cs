@@ -54,12 +54,12 @@ public class NoCloudStat : MonoBehaviour
 	{
 	}
 	
-	void OnCloudChanged(System.Collections.ArrayList obj)
+	void OnCloudChanged(System.Collections.ArrayList inChangedKeys)
 	{
 		string theKey = string.Empty;
-		for (int i = 0; i < obj.Count; i++)
+		for (int i = 0; i < inChangedKeys.Count; i++)
 		{
-			theKey = (obj[i]) as string;
+			theKey = (inChangedKeys[i]) as string;
 			if (theKey == mCloudKey)
 			{
 				GetCloudStat();	

@@ -107,7 +107,7 @@ public class NoChartboost : MonoBehaviour
 		Debug.Log("NoChartboost: OnInterstitialCacheFailed: " + inLocation);
 	}
 	
-	void OnInterstitialFinished(string inString0, string inString1)
+	void OnInterstitialFinished(string inLocation, string inReason)
 	{
 		if (mIsInterstitialCached)
 		{
