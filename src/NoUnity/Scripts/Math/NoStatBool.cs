@@ -155,7 +155,7 @@ public class NoStatBool : MonoBehaviour
 	{
 		SetStat( inBool );
 		
-		if ( inIsSave == true )
+		if ( inIsSave )
 		{
 			if ( HandleSaveStat != null )
 			{

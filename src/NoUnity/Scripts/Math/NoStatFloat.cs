@@ -74,7 +74,7 @@ public class NoStatFloat : MonoBehaviour
 
 	private void Save()
 	{
-		if ( mIsEncrypted == true )
+		if ( mIsEncrypted )
 		{
 			NoEncryption.SetFloat( mKey, mFloat );
 		}
@@ -105,7 +105,7 @@ public class NoStatFloat : MonoBehaviour
 	{
 		SetStat( inFloat );
 		
-		if ( inIsSave == true )
+		if ( inIsSave )
 		{
 			Save();
 		}

@@ -79,7 +79,7 @@ public class NoStatInt : MonoBehaviour
 	
 	public void OverrideInitial( int inInitial )
 	{
-		if ( mIsInitial == true && mInt == mInitialInt )
+		if ( mIsInitial && mInt == mInitialInt )
 		{
 			SetStat( inInitial, false );
 		}

@@ -34,7 +34,7 @@ public class NoLoadData : MonoBehaviour
 	
 	void Start()
 	{
-		if ( mIsDataLoadedOnlyOnce == true )
+		if ( mIsDataLoadedOnlyOnce )
 		{
 			if ( PlayerPrefs.GetInt( kRunOnlyOnceKey, 0 ) == 1 )
 			{
@@ -79,7 +79,7 @@ public class NoLoadData : MonoBehaviour
 			{
 				HandleDataLoaded( NoXML.GetXml( sData ) );
 				
-				if ( mIsDataLoadedOnlyOnce == true )
+				if ( mIsDataLoadedOnlyOnce )
 				{
 					PlayerPrefs.SetInt( kRunOnlyOnceKey, 1 ) ;
 				}
