@@ -27,7 +27,7 @@ public class NoMusic : MonoBehaviour
 
     public bool isMusicLoaded
     {
-        get { return mAudioSource.clip == null ? false : true; }
+        get { return mAudioSource.clip != null; }
     }
 
     public void LoadMusic(string inFileDir)

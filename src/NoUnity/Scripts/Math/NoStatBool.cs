@@ -47,11 +47,11 @@ public class NoStatBool : MonoBehaviour
 		
 		if ( mIsEncrypted )
 		{
-			mBool = ( NoEncryption.GetInt( mKey, dInitial ) == 1 ) ? true : false;
+			mBool = NoEncryption.GetInt( mKey, dInitial ) == 1;
 		}
 		else
 		{
-			mBool = ( PlayerPrefs.GetInt( mKey, dInitial ) == 1 ) ? true : false;
+			mBool = PlayerPrefs.GetInt( mKey, dInitial ) == 1;
 		}
 	}
 	

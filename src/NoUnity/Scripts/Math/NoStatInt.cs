@@ -43,7 +43,7 @@ public class NoStatInt : MonoBehaviour
 	
 	void Awake()
 	{
-		mIsInitial = PlayerPrefs.HasKey( mKey ) ? false : true;
+		mIsInitial = !PlayerPrefs.HasKey( mKey );
 		
 		if ( mIsConstant )
 		{
