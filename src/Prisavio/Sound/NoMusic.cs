@@ -37,8 +37,7 @@ public class NoMusic : MonoBehaviour
             UnloadMusic();
         }
 
-        UnityEngine.Object _obj = Resources.Load(inFileDir);
-        AudioClip _clip = _obj as AudioClip;
+        AudioClip _clip = Resources.Load(inFileDir) as AudioClip;
         if (_clip != null)
         {
             mAudioSource.clip = _clip;
