@@ -21,12 +21,12 @@ public class NoCloudDelete : MonoBehaviour
 		
 		PlayerPrefs.DeleteAll();
 				
-		NoStatInt[] no = FindObjectsOfType(typeof(NoStatInt)) as NoStatInt[];
-		if (no != null)
+		NoStatInt[] nsi = FindObjectsOfType(typeof(NoStatInt)) as NoStatInt[];
+		if (nsi != null)
 		{
-			for (int i = 0; i < no.Length; i++)
+			for (int i = 0; i < nsi.Length; i++)
 			{
-				no[i].Reset();
+				nsi[i].Reset();
 			}
 		}
 		
