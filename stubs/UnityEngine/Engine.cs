@@ -57,7 +57,7 @@ namespace UnityEngine
 		// Resets the whole world (tests start each from nothing).
 		public static void Reset()
 		{
-			foreach (GameObject go in sObjects.ToArray()) Destroyed(go);
+			foreach (GameObject go in sObjects.ToArray()) DestroyTree(go);
 			sObjects.Clear();
 			sComponents.Clear();
 			sCoroutines.Clear();
@@ -293,7 +293,7 @@ namespace UnityEngine
 			if (go != null)
 			{
 				if (go.transform.parent != null) go.transform.parent.mChildren.Remove(go.transform);
-				Destroyed(go);
+				DestroyTree(go);
 			}
 			else if (c is Transform) DestroyNow(c.gameObject);
 			else if (c != null)
@@ -304,9 +304,9 @@ namespace UnityEngine
 			else obj.mIsDestroyed = true;
 		}
 
-		static void Destroyed(GameObject go)
+		static void DestroyTree(GameObject go)
 		{
-			foreach (Transform child in go.transform.mChildren.ToArray()) Destroyed(child.gameObject);
+			foreach (Transform child in go.transform.mChildren.ToArray()) DestroyTree(child.gameObject);
 			foreach (Component c in go.mComponents.ToArray()) DestroyComponent(c);
 			go.mIsDestroyed = true;
 			sObjects.Remove(go);
